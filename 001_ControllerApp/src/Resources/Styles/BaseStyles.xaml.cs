@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ControllerApp.Resources.Styles
+{
+    [XamlFilePath("Resources/Styles/BaseStyles.xaml")]
+    public partial class BaseStyles : ResourceDictionary
+    {
+        /// <summary>
+        /// Loads the paired XAML styles; entries exist only after this runs.
+        /// </summary>
+        public BaseStyles() => InitializeComponent();
+    }
+}

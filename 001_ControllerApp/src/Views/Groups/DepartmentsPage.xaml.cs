@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ControllerApp.Views.Groups
+{
+    [XamlFilePath("Views/Groups/DepartmentsPage.xaml")]
+    public partial class DepartmentsPage : ContentPage
+    {
+        public DepartmentsPage()
+        {
+            // Builds the XAML tree; Prism's AutowireViewModel sets BindingContext, so none is
+            // assigned here.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using ControllerApp.Views.Base;
+
+using Xamarin.Forms.Xaml;
+
+namespace ControllerApp.Views.Popups
+{
+    [XamlFilePath(@"Views/Popups/InfoActionPopup.xaml")]
+    public partial class InfoActionPopup : BasePopupPage
+    {
+        /// <summary>
+        /// Layout and bindings live in InfoActionPopup.xaml; InfoActionPopupViewModel supplies the
+        /// bound values.
+        /// </summary>
+        public InfoActionPopup()
+        {
+            InitializeComponent();
+        }
+    }
+}
