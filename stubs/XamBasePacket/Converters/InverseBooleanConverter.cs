@@ -1,0 +1,20 @@
+// Stand-in for XamBasePacket (not served here): binding converter that negates a bool.
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace XamBasePacket.Converters
+{
+    public class InverseBooleanConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return !(value is bool b && b);
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return !(value is bool b && b);
+        }
+    }
+}
