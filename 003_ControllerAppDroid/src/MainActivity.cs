@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
-using AndroidX.Core.App;
 using Plugin.CurrentActivity;
 using System;
 using Xamarin.Forms.Platform.Android;
@@ -106,7 +105,7 @@ namespace ControllerApp.Droid
             {
                 return this;
             });
-            Effects.Init();
+            XamEffects.Droid.Effects.Init();
             Rg.Plugins.Popup.Popup.Init(this);
             // Forms is initialised after the plugins and before LoadApplication, which needs it
             // ready.

@@ -7,6 +7,14 @@ namespace Acr.UserDialogs
     {
         public static IUserDialogs Instance { get; } = new ConsoleUserDialogs();
 
+        // Android: the dialogs are shown over the activity this returns.
+        internal static Func<Android.App.Activity> TopActivityFactory { get; private set; }
+
+        public static void Init(Func<Android.App.Activity> topActivityFactory)
+        {
+            TopActivityFactory = topActivityFactory ?? throw new ArgumentNullException(nameof(topActivityFactory));
+        }
+
         // Every line put on the screen ("[toast] ...", "[loading] ...") is also passed here.
         public static event Action<string> Shown;
 

@@ -39,6 +39,13 @@ namespace Xamarin.Essentials
         public ShareFile(string fullPath) : base(fullPath)
         {
         }
+
+        public ShareFile(string fullPath, string contentType) : base(fullPath)
+        {
+            ContentType = contentType;
+        }
+
+        public string ContentType { get; }
     }
 
     public class ReadOnlyFile : FileBase

@@ -21,7 +21,7 @@ namespace ControllerApp.Extensions
         /// <summary>
         /// A missing master serial number becomes 0 in the packet.
         /// </summary>
-        public static ControllerPacket GetPacketFromControlPoint(ControlPointVm controlPoint, IAppSettingsService appSettings)
+        public static ControllerPacket GetPacketFromControlPoint(this ControlPointVm controlPoint, IAppSettingsService appSettings)
         {
             (string ip, int port) = controlPoint.GetControlPointAddress(appSettings);
             return new ControllerPacket(ip: ip,
@@ -32,7 +32,7 @@ namespace ControllerApp.Extensions
                 masterSerialNumber: controlPoint.MasterSerialNumber ?? 0);
         }
 
-        public static ControllerPacket<T> GetPacketFromControlPoint<T>(ControlPointVm controlPoint, T data, IAppSettingsService appSettings)
+        public static ControllerPacket<T> GetPacketFromControlPoint<T>(this ControlPointVm controlPoint, T data, IAppSettingsService appSettings)
         {
             (string ip, int port) = controlPoint.GetControlPointAddress(appSettings);
             return new ControllerPacket<T>(data,
@@ -50,7 +50,7 @@ namespace ControllerApp.Extensions
         /// Builds a 6-byte tag with the 32-bit code big-endian in bytes 0 to 3; bytes 4 and 5 stay
         /// zero. Example: 0x01020304 gives 01 02 03 04 00 00.
         /// </summary>
-        public static Byte[] GetCardBytes(uint cardCode)
+        public static Byte[] GetCardBytes(this uint cardCode)
         {
             Byte[] tagBytes = new Byte[6];
             byte[] code = BitConverter.GetBytes(cardCode);
@@ -64,7 +64,7 @@ namespace ControllerApp.Extensions
         /// Reads only the first 4 bytes as a big-endian code, the inverse of GetCardBytes. It
         /// throws if fewer than 4 bytes are given.
         /// </summary>
-        public static UInt32 GetCardNumber(Byte[] cardBytes)
+        public static UInt32 GetCardNumber(this Byte[] cardBytes)
         {
             byte[] reversedCode = cardBytes.Take(4).ToArray();
             if (BitConverter.IsLittleEndian)
@@ -77,7 +77,7 @@ namespace ControllerApp.Extensions
         /// the card code big-endian, and bytes 4 and 5 are zero. Example: facility 5 and code
         /// 0x1234 give 00 05 12 34 00 00.
         /// </summary>
-        public static Byte[] GetWiegand26Bytes(Byte facility, UInt16 cardCode)
+        public static Byte[] GetWiegand26Bytes(this Byte facility, UInt16 cardCode)
         {
             Byte[] tagBytes = new Byte[6];
             Byte[] arr = new Byte[3];

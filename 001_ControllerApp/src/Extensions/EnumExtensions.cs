@@ -94,7 +94,7 @@ namespace ControllerApp.Extensions
         {
             return value switch
             {
-                KeyType.StandardID => AppResource.StandardId,
+                KeyType.StandardId => AppResource.StandardId,
                 _ => string.Empty,
             };
         }
@@ -136,7 +136,7 @@ namespace ControllerApp.Extensions
         {
             return value switch
             {
-                KeyType.StandardID => AppResource.StandardIdDescription,
+                KeyType.StandardId => AppResource.StandardIdDescription,
                 _ => string.Empty,
             };
         }
@@ -208,11 +208,11 @@ namespace ControllerApp.Extensions
 
         /// <summary>
         /// Security is inferred only from whether a password is present: null or "" gives
-        /// NoPassword, and any other string gives WPA.
+        /// Open, and any other string gives WPA.
         /// </summary>
         public static WiFiSecurity ToWiFiSecurity(this string controlPointWiFiPassword)
         {
-            return string.IsNullOrEmpty(controlPointWiFiPassword) ? WiFiSecurity.NoPassword : WiFiSecurity.WPA;
+            return string.IsNullOrEmpty(controlPointWiFiPassword) ? WiFiSecurity.Open : WiFiSecurity.WPA;
         }
 
 

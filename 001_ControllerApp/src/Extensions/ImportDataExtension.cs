@@ -5,7 +5,6 @@ using System.Reflection;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using System.IO;
-using ControllerApp.Services.WorkServices;
 
 namespace ControllerApp.Extensions
 {
@@ -15,7 +14,7 @@ namespace ControllerApp.Extensions
     /// </summary>
     public static class ImportDataExtension
     {
-        public static IList<T> ParseXls<T>(string filePath)  where T : class, new()
+        public static IList<T> ParseXls<T>(this string filePath)  where T : class, new()
         {
             // Set before opening so the Mono runtime accepts the package's relative part URIs;
             // without it opening can fail on Mono.
@@ -26,7 +25,7 @@ namespace ControllerApp.Extensions
             }
         }
 
-        public static IList<T> ParseXls<T>(Stream data)  where T : class, new()
+        public static IList<T> ParseXls<T>(this Stream data)  where T : class, new()
         {
             Environment.SetEnvironmentVariable("MONO_URI_DOTNETRELATIVEORABSOLUTE", "true");
             using (var doc = SpreadsheetDocument.Open(data, false))

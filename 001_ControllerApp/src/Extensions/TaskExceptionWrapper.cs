@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
-using ControllerApp.Generic_Classes;
-using ControllerApp.Resources.Strings;
 using Serilog;
 using XamBasePacket.Bases;
 

@@ -89,7 +89,7 @@ namespace ControllerApp.Extensions
                     else
                     {
                         // Reached only when neither direct nor 485 relay applies.
-                        viewModel.ConnectionState = settingsService.IsCloud && viewModel.IsCloud ? ConnectionState.Cloud : ConnectionState.Online;
+                        viewModel.ConnectionState = settingsService.IsCloud && viewModel.IsCloud ? ConnectionState.Cloud : ConnectionState.Network;
                     }
                 }
                 

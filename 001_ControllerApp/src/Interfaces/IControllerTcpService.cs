@@ -88,6 +88,10 @@ namespace ControllerApp.Interfaces
 
         Task<ControllerSettings> GetControllerSettings(ControllerPacket packet);
         Task SetControllerSettings(ControllerPacket<ControllerSettings> packet);
+        /// <summary>
+        /// The LED colour, its level and the LED scheme.
+        /// </summary>
+        Task SetLedColors(ControllerPacket<(Xamarin.Forms.Color, int, LedForm)> packet);
 
         Task<MemoryInfo> GetMemoryInfo(ControllerPacket packetInfo);
 

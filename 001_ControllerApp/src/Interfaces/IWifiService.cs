@@ -13,7 +13,7 @@ namespace ControllerApp.Interfaces
         /// <summary>
         /// Open networks are assumed unless a security type is given.
         /// </summary>
-        Task<ConnectResult> ConnectToWiFi(string ssid, string password, WiFiSecurity wifiSecurity = WiFiSecurity.NoPassword);
+        Task<ConnectResult> ConnectToWiFi(string ssid, string password, WiFiSecurity wifiSecurity = WiFiSecurity.Open);
         string GetGatewayAddress();
         bool Disconnect(string ssid);
         WifiSettings GetWifiSettings();

@@ -8,7 +8,7 @@ using Prism.Mvvm;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using static ControllerApp.Models.Controller;
+using ControllerApp.Models.Controller;
 
 namespace ControllerApp.Models
 {

@@ -1,5 +1,4 @@
 using ControllerApp.Interfaces;
-using Db.Excel;
 using Prism.Mvvm;
 using System;
 

@@ -1,5 +1,4 @@
 using ControllerApp.Interfaces;
-using Db.Excel;
 using System;
 
 namespace ControllerApp.Models

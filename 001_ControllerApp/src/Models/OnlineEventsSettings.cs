@@ -1,3 +1,6 @@
+using Newtonsoft.Json;
+using Xamarin.Forms;
+
 namespace ControllerApp.Models
 {
     /// <summary>
@@ -32,5 +35,32 @@ namespace ControllerApp.Models
         /// Gets/sets third control point.
         /// </summary>
         public int? ThirdControlPointId { get; set; }
+
+        [JsonProperty(nameof(SystemEventsColor))]
+        private string _systemEventsColor;
+
+        [JsonProperty(nameof(KeyUserEventsColor))]
+        private string _keyUserEventsColor;
+
+        /// <summary>
+        /// Gets/sets system events color. Stored as its hex text, because a Color does not read
+        /// back from JSON; Color.Default when none is stored.
+        /// </summary>
+        [JsonIgnore]
+        public Color SystemEventsColor
+        {
+            get => string.IsNullOrEmpty(_systemEventsColor) ? Color.Default : Color.FromHex(_systemEventsColor);
+            set => _systemEventsColor = value.IsDefault ? null : value.ToHex();
+        }
+
+        /// <summary>
+        /// Gets/sets key user events color, stored like SystemEventsColor.
+        /// </summary>
+        [JsonIgnore]
+        public Color KeyUserEventsColor
+        {
+            get => string.IsNullOrEmpty(_keyUserEventsColor) ? Color.Default : Color.FromHex(_keyUserEventsColor);
+            set => _keyUserEventsColor = value.IsDefault ? null : value.ToHex();
+        }
     }
 }

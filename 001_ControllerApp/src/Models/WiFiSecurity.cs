@@ -5,7 +5,7 @@ namespace ControllerApp.Models
     /// </summary>
     public enum WiFiSecurity
     {
-        NoPassword = 0,
+        Open = 0,
         WEP = 1,
         WPA = 2
     }

@@ -4,7 +4,6 @@ namespace ControllerApp.ValidationAttributes
     using System.ComponentModel.DataAnnotations;
     using System.Runtime.CompilerServices;
     using ControllerApp.Extensions;
-    using ControllerApp.Interfaces.Services;
     using ControllerApp.Resources;
     using ControllerApp.ViewModels.Base;
 

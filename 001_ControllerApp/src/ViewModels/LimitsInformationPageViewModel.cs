@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using Controller.Entities;
 using ControllerApp.Constants;
 using ControllerApp.Extensions;
 using ControllerApp.Interfaces.Limits;

@@ -255,7 +255,7 @@ namespace ControllerApp.ViewModels
                         var formattedTitle = new FormattedString();
                         formattedTitle.Spans.Add(new Span
                         {
-                            Text = $"EVVIREN Lite v{AppInfo.VersionString} ({AppInfo.BuildString}) {Constants.AppEnvironment.GetEnvironmentString()}\n",
+                            Text = $"EVVIREN Lite v{AppInfo.VersionString} ({AppInfo.BuildString}) {Constants.Constants.AppEnvironment.GetEnvironmentString()}\n",
                             FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)),
                             FontAttributes = FontAttributes.Bold
                         });

@@ -9,7 +9,7 @@ using Xamarin.Forms.Platform.Android;
 using XamBasePacket.Helpers;
 using View = Android.Views.View;
 
-[assembly: ExportEffect(typeof(ButtonOptionsPlatformEffect), "ButtonOptions")]
+[assembly: ExportEffect(typeof(ButtonOptionsPlatformEffect), "ButtonOptionsPlatformEffect")]
 
 namespace ControllerApp.Droid.Effects
 {

@@ -10,8 +10,8 @@ using Application = Android.App.Application;
 using AndroidHelpers = XamBasePacket.Helpers.AndroidHelpers;
 using View = Android.Views.View;
 
-[assembly: ResolutionGroupName("XamEffects")]
-[assembly: ExportEffect(typeof(EntryOptionsPlatformEffect), "EntryOptions")]
+[assembly: ResolutionGroupName("ControllerApp")]
+[assembly: ExportEffect(typeof(EntryOptionsPlatformEffect), "EntryOptionsPlatformEffect")]
 
 namespace ControllerApp.Droid.Effects
 {

@@ -7,7 +7,7 @@ using ListView = Android.Widget.ListView;
 using PlatformEffect = Xamarin.Forms.Platform.Android.PlatformEffect;
 using View = Android.Views.View;
 
-[assembly: ExportEffect(typeof(ListViewOptionsPlatformEffect), "ListViewOptions")]
+[assembly: ExportEffect(typeof(ListViewOptionsPlatformEffect), "ListViewOptionsPlatformEffect")]
 
 namespace ControllerApp.Droid.Effects
 {

@@ -10,6 +10,8 @@ using Xamarin.Forms.Platform.Android;
 using PlatformEffect = Xamarin.Forms.Platform.Android.PlatformEffect;
 using ResourceConstant = Android.Resource;
 
+[assembly: ExportEffect(typeof(ControllerApp.Droid.Effects.PickerOptionsPlatformEffect), "PickerOptionsPlatformEffect")]
+
 namespace ControllerApp.Droid.Effects
 {
     /// <summary>

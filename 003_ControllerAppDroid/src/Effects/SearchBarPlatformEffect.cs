@@ -13,7 +13,7 @@ using ResourceConstant = Android.Resource;
 using SearchView = Android.Widget.SearchView;
 using View = Android.Views.View;
 
-[assembly: ExportEffect(typeof(SearchBarPlatformEffect), "SearchBarOptions")]
+[assembly: ExportEffect(typeof(SearchBarPlatformEffect), "SearchBarPlatformEffect")]
 
 namespace ControllerApp.Droid.Effects
 {

@@ -9,6 +9,8 @@ using Xamarin.Forms.Platform.Android;
 using Color = Xamarin.Forms.Color;
 using View = Android.Views.View;
 
+[assembly: ExportEffect(typeof(ControllerApp.Droid.Effects.SwitchColorPlatformEffect), "SwitchColorPlatformEffect")]
+
 namespace ControllerApp.Droid.Effects
 {
     /// <summary>

@@ -8,7 +8,7 @@ using ListView = Android.Widget.ListView;
 using PlatformEffect = Xamarin.Forms.Platform.Android.PlatformEffect;
 using View = Android.Views.View;
 
-[assembly: ExportEffect(typeof(TableOptionsPlatformEffect), "TableOptions")]
+[assembly: ExportEffect(typeof(TableOptionsPlatformEffect), "TableOptionsPlatformEffect")]
 
 namespace ControllerApp.Droid.Effects
 {

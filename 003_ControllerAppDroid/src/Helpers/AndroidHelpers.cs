@@ -89,13 +89,13 @@ namespace ControllerApp.Droid.Helpers
 
         /// <summary>
         /// Only three results exist. WPA2 and WPA-EAP both contain "WPA" and map to WPA. A network
-        /// labelled only IEEE8021X counts as protected but still returns OPEN here.
+        /// labelled only IEEE8021X counts as protected but still returns Open here.
         /// </summary>
         public static WiFiSecurity GetWiFiSecurity(ScanResult scanResult)
         {
             if (!IsWiFiProtected(scanResult))
             {
-                return WiFiSecurity.OPEN;
+                return WiFiSecurity.Open;
             }
             var cap = scanResult.Capabilities;
             // WEP is tested before WPA, so a string containing both yields WEP.
@@ -107,7 +107,7 @@ namespace ControllerApp.Droid.Helpers
             {
                 return WiFiSecurity.WPA;
             }
-            return WiFiSecurity.OPEN;
+            return WiFiSecurity.Open;
         }
 
         public static bool IsWiFiProtected(ScanResult scanResult) {

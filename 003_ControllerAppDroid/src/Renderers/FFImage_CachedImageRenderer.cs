@@ -6,13 +6,11 @@ using System.Reflection;
 using Android.Graphics;
 using Android.Runtime;
 using Android.Views;
-using FFImageLoading.Drawables;
-using FFImageLoading.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Color = Android.Graphics.Color;
+using Rect = Android.Graphics.Rect;
 using ImageView = Android.Widget.ImageView;
-using MultiplyMode = FFImageLoading.Work.MultiplyMode;
 using ImageSource = Xamarin.Forms.ImageSource;
 
 namespace ControllerApp.Droid.Renderers

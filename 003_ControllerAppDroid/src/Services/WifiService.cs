@@ -115,7 +115,7 @@ namespace ControllerApp.Droid.Services
                         wifiConfiguration.AllowedGroupCiphers.Set((int)GroupCipherType.Ccmp);
                         wifiConfiguration.AllowedGroupCiphers.Set((int)GroupCipherType.Tkip);
                         break;
-                    case WiFiSecurity.Wep:
+                    case WiFiSecurity.WEP:
                         wifiConfiguration.AllowedKeyManagement.Set((int)KeyManagementType.None);
                         wifiConfiguration.AllowedAuthAlgorithms.Set((int)AuthAlgorithmType.Shared);
                         wifiConfiguration.AllowedAuthAlgorithms.Set((int)AuthAlgorithmType.Open);
@@ -123,7 +123,7 @@ namespace ControllerApp.Droid.Services
                         wifiConfiguration.WepKeys[0] = $"\"{password}\"";
                         wifiConfiguration.WepTxKeyIndex = 0;
                         break;
-                    case WiFiSecurity.Wpa:
+                    case WiFiSecurity.WPA:
                         wifiConfiguration.AllowedKeyManagement.Set((int)KeyManagementType.WpaPsk);
                         wifiConfiguration.AllowedGroupCiphers.Set((int)GroupCipherType.Ccmp);
                         wifiConfiguration.AllowedGroupCiphers.Set((int)GroupCipherType.Tkip);

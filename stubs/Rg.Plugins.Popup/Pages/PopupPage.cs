@@ -26,6 +26,9 @@ namespace Rg.Plugins.Popup.Pages
         /// <summary>Return true to let the popup close when CloseWhenBackgroundIsClicked is set.</summary>
         protected virtual bool OnBackgroundClicked() => CloseWhenBackgroundIsClicked;
 
+        // A popup is not a modal page: by default it does not handle the back button itself (Popup.SendBackPressed closes it).
+        protected override bool OnBackButtonPressed() => false;
+
         protected virtual void OnAppearingAnimationBegin() { }
         protected virtual void OnAppearingAnimationEnd() { }
         protected virtual void OnDisappearingAnimationBegin() { }

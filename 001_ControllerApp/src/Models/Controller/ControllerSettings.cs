@@ -1,4 +1,5 @@
 using ControllerApp.Entities;
+using Xamarin.Forms;
 
 namespace ControllerApp.Models.Controller
 {
@@ -18,6 +19,7 @@ namespace ControllerApp.Models.Controller
         public bool Buzzer { get; set; }
         public bool EntryReader { get; set; }
         public bool DoorBreakAlarm { get; set; }
+        public Color Color { get; set; }
         public LedForm LedForm { get; set; }
         public int ColorLevel { get; set; }
         public bool Antipassback { get; set; }

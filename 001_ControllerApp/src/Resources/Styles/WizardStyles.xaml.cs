@@ -6,7 +6,6 @@ using Page = Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
 namespace ControllerApp.Resources.Styles
 {
-    [XamlFilePath("Resources/Styles/WizardStyles.xaml")]
     public partial class WizardStyles : ResourceDictionary
     {
         /// <summary>

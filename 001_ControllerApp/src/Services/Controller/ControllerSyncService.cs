@@ -14,7 +14,6 @@ using ControllerApp.Interfaces.Storage;
 using ControllerApp.Models;
 using ControllerApp.Models.Controller;
 using ControllerApp.Resources;
-using ControllerApp.Services.Controller.Tcp;
 using ControllerSubModule.Device;
 using ControllerSubModule.Logger;
 using ControllerSubModule.Models;

@@ -955,13 +955,13 @@ namespace ControllerApp.Services.Controller
 					for (var i = 0; i < count; i++)
 					{
 						var wifiData = ReadPacket(context);
-						if (IsSuccess(wifiData) && VerifyPacketCommand(result, ControllerCommands.WIFI_LIST))
+						if (IsSuccess(wifiData) && VerifyPacketCommand(wifiData, ControllerCommands.WIFI_LIST))
 						{
 							// The name is in data bytes 0-29. Raw packet byte 45 equal to 7 marks
 							// an open network, and byte 46 holds the signal as a signed value.
 							var nameByteData = GetData(wifiData, 30, 0);
 							var name = Encoding.Default.GetString(nameByteData)?.TrimEnd('\0')?.TrimEnd('\r')?.TrimEnd('\n');
-							var wiFiSecurity = (sbyte)wifiData[45] == 7 ? WiFiSecurity.Open : WiFiSecurity.Secured;
+							var wiFiSecurity = (sbyte)wifiData[45] == 7 ? WiFiSecurity.Open : WiFiSecurity.WPA;
 							var signal = (sbyte)wifiData[46];
 
 							networks[i] = new WifiNetwork
@@ -1516,7 +1516,8 @@ namespace ControllerApp.Services.Controller
 				ColorLevel = data[15],
 				LedForm = (LedForm)data[16],
 				SecurityMode = Convert.ToBoolean((sbyte)data[17]),
-				Antipassback = Convert.ToBoolean((sbyte)data[18])
+				Antipassback = Convert.ToBoolean((sbyte)data[18]),
+				RevertedByteOrder = Convert.ToBoolean((sbyte)data[19])
 			};
 			var impulseTime = new byte[2];
 			Array.Copy(data, 5, impulseTime, 0, impulseTime.Length);

@@ -74,7 +74,7 @@ namespace ControllerApp.Services.Controller
                         // An empty or null AP password selects an open network. Any other password
                         // selects WPA2.
                         var connectResult = await _wifiService.ConnectToWiFi(wifiName, controlPoint.ApPassword,
-                            string.IsNullOrEmpty(controlPoint.ApPassword) ? WiFiSecurity.OPEN : WiFiSecurity.WPA2);
+                            string.IsNullOrEmpty(controlPoint.ApPassword) ? WiFiSecurity.Open : WiFiSecurity.WPA);
 
                         // A failed connection shows no alert. It is logged when an error is
                         // present and then falls through to return false.

@@ -4,6 +4,7 @@ using ControllerApp.Interfaces.SqLite;
 using ControllerApp.Interfaces.Storage;
 using ControllerSubModule.Logger;
 using ControllerSubModule.Models.Evviren;
+using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using Serilog;
 using XamBasePacket.Bases;

@@ -1,6 +1,7 @@
 using ControllerApp.Interfaces.Limits;
 using ControllerApp.Interfaces.SqLite;
 using ControllerSubModule.Models.Evviren;
+using Microsoft.EntityFrameworkCore;
 
 namespace ControllerApp.Services.LimitsImplementation;
 public static class LimitsHelper

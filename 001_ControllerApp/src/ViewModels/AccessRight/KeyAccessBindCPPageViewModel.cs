@@ -127,7 +127,7 @@ namespace ControllerApp.ViewModels.AccessRight
 
                 if (value != null && ParentItem != null)
                 {
-                    _navigationService.NavigateAsync(nameof(Views.SchedulersPage),
+                    _navigationService.NavigateAsync(nameof(Views.AccessRight.SchedulersPage),
                         new NavigationParameters
                         {
                             {"ControlPointVm", value},

@@ -44,6 +44,7 @@ namespace ControllerApp.ViewModels.ControlPoint
         private APBMode _apbMode;
         private int _apbForgivenTime;
         private bool _revertedByteOrder;
+        private Color _currentColor;
 
         private DelegateCommand _colorPickerCommand;
         private DelegateCommand _externalReaderCommand;
@@ -291,7 +292,7 @@ namespace ControllerApp.ViewModels.ControlPoint
             {
                 LogMethodStarted();
                 IsBusy = true;
-                var ledForms = Enum.GetValues(typeof(LedForm)).Cast<LedForm>().ToList();
+                var ledForms = Enum.GetValues(typeof(LedForm)).Cast<LedForm>().Where(d => d != LedForm.Default).ToList();
                 var options = new SchemePickerSelectionOptions(LedForm, AppResource.LedScheme)
                 {
                     Items = ledForms.OrderBy(d => d.ToString()).Select(d => new PickerItem

@@ -256,7 +256,7 @@ namespace ControllerApp.ViewModels.ControlPoint {
                     ControlPoint.RelayModeCode = SelectedRelayMode.Code;
                     // The impulse time changes only when the relay mode is Impulse and the text
                     // parses in the current culture. Otherwise the stored value stays as it was.
-                    if ((byte)ControlPoint.RelayModeCode == (byte)RelayModeVm.Impulse &&
+                    if ((byte)ControlPoint.RelayModeCode == (byte)RelayMode.ImpulseMode &&
                         double.TryParse(SelectedRelayMode.Time, out double impulseTime)) {
                         ControlPoint.RelayImpulseTime = impulseTime;
                     }
@@ -326,7 +326,7 @@ namespace ControllerApp.ViewModels.ControlPoint {
                     if (ControlPoint != null) {
                         // A controller failure marks the point disconnected, both here and on the
                         // control point. It then ends the online task for listeners.
-                        ControlPoint.ConnectionState = ConnectionState = ConnectionState.Disconnected;
+                        ControlPoint.ConnectionState = ConnectionState = ConnectionState.Offline;
                         EventAggregator.GetEvent<ControllerOnlineTaskEnded>().Publish(ControlPoint);
 
                         // Falls back to the generic connection message when the exception carries

@@ -226,7 +226,7 @@ namespace ControllerApp.ViewModels.ControllerWizard
                         {
                             {"ControlPointVm", ControlPoint},
                             {"List", res},
-                            {"WizardWiFiMode", WizardWiFiMode.Phone}
+                            {"WizardWiFiMode", WizardWiFiMode.Device}
                         },
                         useModalNavigation: true, animated: true);
             }

@@ -110,9 +110,9 @@ namespace ControllerApp.ViewModels.ControllerWizard
                             break;
                         }
                     case WizardInstallationMode.Cloud:
-                    case WizardInstallationMode.Local:
+                    case WizardInstallationMode.Network:
                         {
-                            // Cloud shares the local branch but is refused when the app is not set
+                            // Cloud shares the network branch but is refused when the app is not set
                             // up for cloud.
                             if (WizardMode == WizardInstallationMode.Cloud && !SettingsService.IsCloud)
                             {

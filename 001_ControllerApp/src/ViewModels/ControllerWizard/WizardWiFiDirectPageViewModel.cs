@@ -160,7 +160,7 @@ namespace ControllerApp.ViewModels.ControllerWizard
             {
                 // The choice is written onto the shared control point before any connection
                 // attempt, so a later failure leaves it changed.
-                ControlPoint.Ssid = SelectedNetwork?.Ssid;
+                ControlPoint.WifiSSID = SelectedNetwork?.Ssid;
                 ControlPoint.WifiPassword = Password;
 
                 // Only logs that a password was set; the password itself is not passed to the

@@ -246,7 +246,7 @@ namespace  ControllerApp.ViewModels.KeyUsers
             try
             {
                 LogMethodStarted();
-                await _navigationService.NavigateAsync(nameof(Views.KeyUsers.KeyUserRightsPage),
+                await _navigationService.NavigateAsync(nameof(Views.AccessRight.KeyUserRightsPage),
                     new NavigationParameters("fromKeyUser=true"));
             }
             catch (Exception ex)
@@ -269,7 +269,7 @@ namespace  ControllerApp.ViewModels.KeyUsers
             try
             {
                 LogMethodStarted();
-                await _navigationService.NavigateAsync(nameof(Views.KeyUsers.DepartmentsPage),
+                await _navigationService.NavigateAsync(nameof(Views.Groups.DepartmentsPage),
                     new NavigationParameters("fromKeyUser=true"));
             }
             catch (Exception ex)

@@ -353,8 +353,8 @@ namespace ControllerApp.ViewModels.KeyUsers
 
                 // The file is written to a fixed temporary path, so each share overwrites the
                 // previous file before handing it to the share sheet.
-                await File.WriteAllBytesAsync(Constants.TempViKeyFilePath, mStream);
-                _shareFile.ShareLocalFile(Constants.TempViKeyFilePath, "ViKey", "");
+                await File.WriteAllBytesAsync(Constants.Constants.TempViKeyFilePath, mStream);
+                _shareFile.ShareLocalFile(Constants.Constants.TempViKeyFilePath, "ViKey", "");
             }
             catch (ServiceException e)
             {

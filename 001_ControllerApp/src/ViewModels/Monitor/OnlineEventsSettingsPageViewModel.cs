@@ -35,6 +35,8 @@ namespace ControllerApp.ViewModels.Monitor
         private ControlPointVm? _firstCp;
         private ControlPointVm? _secondCp;
         private ControlPointVm? _thirdCp;
+        private Color _systemColor;
+        private Color _keyUserColor;
 
         public OnlineEventsSettingsPageViewModel(INavigationService navigationService,
             IColorPickerService colorPickerService, IControlPointService controlPointService,

@@ -14,7 +14,7 @@ using Xamarin.Forms;
 namespace ControllerApp.ViewModels.Popups
 {
     /// <summary>
-    /// Popup that waits on a caller-supplied task and closes itself with Success, Failed or Cancled
+    /// Popup that waits on a caller-supplied task and closes itself with TaskCompleted, Timeout or Cancel
     /// once the task ends, the progress event fires, or the button is pressed.
     /// </summary>
     public class ProgressBarPopupViewModel : EvvirenViewModelBase, IDestructible
@@ -59,10 +59,10 @@ namespace ControllerApp.ViewModels.Popups
                     return;
                 }
 
-                // true gives Success, false gives Failed, null (the button with no parameter)
-                // gives Cancled.
+                // true gives TaskCompleted, false (the display time ran out) gives Timeout, null
+                // (the button with no parameter) gives Cancel.
                 _navigationService.GoBackAsync(("ProgressDialogResult",
-                    new ProgressDialogNavigationResult(fromTask.HasValue ? fromTask.Value ? ProgressBarResult.Success : ProgressBarResult.Failed : ProgressBarResult.Cancled, _options.TaskToWait)));
+                    new ProgressDialogNavigationResult(fromTask.HasValue ? fromTask.Value ? ProgressBarResult.TaskCompleted : ProgressBarResult.Timeout : ProgressBarResult.Cancel, _options.TaskToWait)));
             }
             catch (Exception e)
             {

@@ -172,7 +172,7 @@ namespace ControllerApp.ViewModels.Popups
                 // With no password the network is joined as open, otherwise as PSK.
                 var connectRes = await _wiFiService.ConnectToWiFi(Ssid.ToString(),
                     Password, !string.IsNullOrEmpty(Password)
-                        ? WiFiSecurity.Psk
+                        ? WiFiSecurity.WPA
                         : WiFiSecurity.Open);
 
                 if (!connectRes.IsSuccess)

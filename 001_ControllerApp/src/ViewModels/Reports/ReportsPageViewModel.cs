@@ -81,7 +81,7 @@ namespace ControllerApp.ViewModels.Reports
                 if (arg is { } reportSettingsVm)
                 {
                     await _navigationService.NavigateAsync(
-                        nameof(Views.ReportSettings.ReportSettingsPage),
+                        nameof(Views.Reports.ReportSettingsPage),
                         new NavigationParameters { { nameof(ReportSettingsVm), reportSettingsVm } });
                 }
             }
@@ -173,7 +173,7 @@ namespace ControllerApp.ViewModels.Reports
             try
             {
                 LogMethodStarted();
-                await _navigationService.NavigateAsync(nameof(Views.ReportSettings.ReportSettingsPage));
+                await _navigationService.NavigateAsync(nameof(Views.Reports.ReportSettingsPage));
             }
             catch (Exception e)
             {

@@ -79,7 +79,7 @@ namespace ControllerApp.ViewModels.Reports
                 if (arg is { } report)
                 {
                     await _navigationService.NavigateAsync(
-                        nameof(Views.KeyUser.KeyUserInfoPage),
+                        nameof(Views.Reports.KeyUserInfoPage),
                         new NavigationParameters { { nameof(ReportVm), report } });
                 }
             }

@@ -89,6 +89,7 @@ namespace ControllerApp.ViewModels.Settings
 				if (IsCloud)
 				{
 					var response = await TaskWrapperHelper.WrapTaskWithApiResponse(WebApiService.Login(
+						AppSettingsService.WebApiUrl,
 						await AppSettingsService.GetCloudEmail(),
 						await AppSettingsService.GetCloudPassword()),
 						this, true);

@@ -608,7 +608,7 @@ namespace ControllerApp.ViewModels.Settings
                         Name = $"{keyUser.Name} {keyUser.Surname}",
                         Key = key,
                         Reason = key == null
-                            ? ImportConflictReason.UserWithGivenNameAndSurnameExists
+                            ? ImportConflictReason.UserExistsOnController
                             : ImportConflictReason.KeyExists
                     }
                 )

@@ -220,7 +220,7 @@ namespace ControllerApp.ViewModels.Tools
 
                 // An empty password selects an open network; any other value is treated as WPA.
                 var connectResult = await _wifiService.ConnectToWiFi(SelectedItem.ApSSID, SelectedItem.ApPassword,
-                    !string.IsNullOrEmpty(SelectedItem.ApPassword) ? WiFiSecurity.Wpa : WiFiSecurity.Open);
+                    !string.IsNullOrEmpty(SelectedItem.ApPassword) ? WiFiSecurity.WPA : WiFiSecurity.Open);
 
                 if (!connectResult.IsSuccess)
                 {

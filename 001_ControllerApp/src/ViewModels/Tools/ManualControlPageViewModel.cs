@@ -278,7 +278,7 @@ namespace ControllerApp.ViewModels.Tools
                             ? ManualControlAction.OpenMode
                             : IsBlockPassage
                                 ? ManualControlAction.LockMode
-                                : ManualControlAction.NormalMode);
+                                : ManualControlAction.WorkMode);
 
                     EnabledStateHandle();
                 }

@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using ControllerApp.Interfaces;
+using ISwipeItem = ControllerApp.Interfaces.ISwipeItem;
 using Xamarin.Forms;
 #pragma warning disable 618
 

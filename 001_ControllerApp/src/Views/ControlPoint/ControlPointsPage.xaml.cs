@@ -8,7 +8,6 @@ namespace ControllerApp.Views.ControlPoint
     /// <summary>
     /// Control points list page.
     /// </summary>
-    [XamlFilePath("Views/ControlPoint/ControlPointsPage.xaml")]
     public partial class ControlPointsPage : ConfirmQuitBasePage
     {
         /// <summary>

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ControllerApp.Views.Groups
 {
-    [XamlFilePath("Views/Groups/DepartmentsPage.xaml")]
     public partial class DepartmentsPage : ContentPage
     {
         public DepartmentsPage()

@@ -1,6 +1,4 @@
 using ControllerApp.ViewModels.Popups;
-using ControllerSubModule.Enums;
-using ControllerSubModule.Helpers;
 using Prism.Navigation;
 using Rg.Plugins.Popup.Extensions;
 using System;

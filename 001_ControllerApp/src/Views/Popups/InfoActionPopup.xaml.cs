@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ControllerApp.Views.Popups
 {
-    [XamlFilePath(@"Views/Popups/InfoActionPopup.xaml")]
     public partial class InfoActionPopup : BasePopupPage
     {
         /// <summary>

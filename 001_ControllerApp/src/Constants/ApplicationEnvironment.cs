@@ -1,0 +1,12 @@
+namespace ControllerApp.Constants
+{
+    /// <summary>
+    /// Build environment of the app.
+    /// </summary>
+    public enum ApplicationEnvironment
+    {
+        Development,
+        Staging,
+        Production
+    }
+}

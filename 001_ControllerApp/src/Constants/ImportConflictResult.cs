@@ -1,0 +1,12 @@
+namespace ControllerApp.Constants
+{
+    /// <summary>
+    /// The choice made in the import conflict popup.
+    /// </summary>
+    public enum ImportConflictResult
+    {
+        Overwrite,
+        Skip,
+        Cancel
+    }
+}

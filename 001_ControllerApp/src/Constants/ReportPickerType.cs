@@ -1,0 +1,14 @@
+namespace ControllerApp.Constants
+{
+    /// <summary>
+    /// The report filter a picker selects.
+    /// </summary>
+    public enum ReportPickerType
+    {
+        Event,
+        Department,
+        Location,
+        ControlPoint,
+        KeyUser
+    }
+}
