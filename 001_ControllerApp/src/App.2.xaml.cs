@@ -11,7 +11,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using ControllerApp.Interfaces;
-using ControllerApp.Enums;
 using ControllerApp.Controls.ImageSources;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Xaml.Internals;
@@ -111,11 +110,11 @@ namespace ControllerApp
             iosLine.Setters.Add(new Setter { Property = VisualElement.IsVisibleProperty, Value = isBorderLineVisible });
             Resources.Add("IosLine", iosLine);
 
-            var switchStyle = new Style(typeof(Switch)) { ApplyToDerivedTypes = true };
+            var switchStyle = new Style(typeof(Xamarin.Forms.Switch)) { ApplyToDerivedTypes = true };
             switchStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center });
-            switchStyle.Setters.Add(new Setter { Property = Effects.SwitchColorOptions.OnProperty, Value = true });
-            switchStyle.Setters.Add(ThemeSetter(Effects.SwitchColorOptions.TrueColorProperty, switchStyle, Resources["AccentColorLight"], Resources["AccentColorDark"]));
-            switchStyle.Setters.Add(ThemeSetter(Effects.SwitchColorOptions.FalseColorProperty, switchStyle, Resources["SeparatorColorLight"], Resources["SeparatorColorLight"]));
+            switchStyle.Setters.Add(new Setter { Property = ControllerApp.Effects.SwitchColorOptions.OnProperty, Value = true });
+            switchStyle.Setters.Add(ThemeSetter(ControllerApp.Effects.SwitchColorOptions.TrueColorProperty, switchStyle, Resources["AccentColorLight"], Resources["AccentColorDark"]));
+            switchStyle.Setters.Add(ThemeSetter(ControllerApp.Effects.SwitchColorOptions.FalseColorProperty, switchStyle, Resources["SeparatorColorLight"], Resources["SeparatorColorLight"]));
             Resources.Add(switchStyle);
 
             var radioButtonStyle = new Style(typeof(global::ControllerApp.Controls.RadioButton.RadioButton)) { ApplyToDerivedTypes = true };

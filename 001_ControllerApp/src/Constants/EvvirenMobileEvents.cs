@@ -6,6 +6,5 @@ namespace ControllerApp.Constants.Events
     public static class EvvirenMobileEvents
     {
         public const string UiSetWizardWifiDirectWifiPassword = "UiSetWizardWifiDirectWifiPassword";
-        public const string ControlPointPingFailed = "ControlPointPingFailed";
     }
 }

@@ -1,11 +1,11 @@
 namespace ControllerApp.Constants
 {
     /// <summary>
-    /// Where the wizard's Wi-Fi list comes from
+    /// Where the wizard's Wi-Fi list comes from: the controller's scan or this device's.
     /// </summary>
     public enum WizardWiFiMode
     {
-         the controller's scan or this device's.:Controller,
+        Controller,
         Device
     }
 }

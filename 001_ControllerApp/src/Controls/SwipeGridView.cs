@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using ControllerApp.Interfaces;
 using Xamarin.Forms;
+using ISwipeItem = ControllerApp.Interfaces.ISwipeItem;
 
 namespace ControllerApp.Controls
 {

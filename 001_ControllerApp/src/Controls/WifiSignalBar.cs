@@ -5,7 +5,7 @@ namespace ControllerApp.Controls
 	/// <summary>
 	/// Wifi signal bar.
 	/// </summary>
-	public class WifiSignalBar : ProgressBar
+	public class WifiSignalBar : Xamarin.Forms.ProgressBar
 	{
 		/// <summary>
 		/// You can use this property to define the color that will be 

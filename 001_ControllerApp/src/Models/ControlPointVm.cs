@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using ControllerApp.Models.Controller;
+using ISwipeItem = ControllerApp.Interfaces.ISwipeItem;
 
 namespace ControllerApp.Models
 {

@@ -1,6 +1,7 @@
 using ControllerApp.Interfaces;
 using Xamarin.Forms;
 using XamBasePacket.Models;
+using MenuItem = XamBasePacket.Models.MenuItem;
 
 namespace ControllerApp.Models
 {

@@ -9,7 +9,7 @@ namespace ControllerApp.Models
     /// </summary>
     public class WorkModeVm : BaseTypeBindableBase<WorkMode>
     {
-        public WorkModeVm(WorkMode code) : base(code, code.ToTextResource(), code.ToDescriptionResource(), isExtended: false)
+        public WorkModeVm(WorkMode code) : base(code, code.ToTextResource(), code.ToDescriptionResource())
         {
             // FormattedTitle is built from values set by the base constructor, so it is notified
             // once they exist.

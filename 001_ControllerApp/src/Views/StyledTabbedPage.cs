@@ -11,7 +11,7 @@ namespace ControllerApp.Views
             this.SetBinding(Page.TitleProperty, new Binding()
             {
                 Source = BindingContext,
-                Path = nameof(CpViewModelBase.PageTitle)
+                Path = nameof(ViewModels.StyledTabbedPageViewModel.PageTitle)
             });
         }
 

@@ -33,6 +33,11 @@ namespace ControllerSubModule.Logger
             logger?.Error(ex, Template, prefix, action, Join(values));
         }
 
+        public static void LogError(this ILogger logger, string error, string action = null, string prefix = null, params string[] values)
+        {
+            logger?.Error(Template + " {Error}", prefix, action, Join(values), error);
+        }
+
         public static void LogResponse<T>(this ILogger logger, T response, string action, string prefix = null, params string[] values) where T : IResponse
         {
             logger?.Information(Template + " {Success} {StatusCode} {ErrorMessage}", prefix, action, Join(values),

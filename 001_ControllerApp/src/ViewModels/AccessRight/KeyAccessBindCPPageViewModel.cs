@@ -462,7 +462,7 @@ namespace ControllerApp.ViewModels.AccessRight
                 Name = ParentItem.Name;
                 Description = ParentItem.Description;
 
-                List<ControlPoint> items = await _controlPointService.GetAllWithSchedules(context, ParentItem.Id);
+                List<Entities.ControlPoint> items = await _controlPointService.GetAllWithSchedules(context, ParentItem.Id);
 
                 if (items != null)
                 {

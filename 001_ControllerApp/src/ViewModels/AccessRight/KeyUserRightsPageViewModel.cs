@@ -8,7 +8,6 @@ using AutoMapper;
 using ControllerApp.Entities;
 using ControllerApp.Events;
 using ControllerApp.Helpers;
-using ControllerApp.Helpers.Utils;
 using ControllerApp.Interfaces;
 using ControllerApp.Interfaces.Limits;
 using ControllerApp.Interfaces.SqLite;

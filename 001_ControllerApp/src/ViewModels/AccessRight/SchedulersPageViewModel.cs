@@ -16,6 +16,7 @@ namespace ControllerApp.ViewModels.AccessRight
     using ControllerApp.Views.Popups;
     using Microsoft.EntityFrameworkCore;
     using Xamarin.Forms;
+    using Prism;
     using Prism.Commands;
     using Prism.Events;
     using Prism.Navigation;

@@ -1,5 +1,4 @@
 using AutoMapper;
-using ControllerApp.Entities.AppSettings;
 using ControllerApp.Extensions;
 using ControllerApp.Interfaces;
 using ControllerApp.Interfaces.Storage;
@@ -15,8 +14,6 @@ using System.Threading.Tasks;
 using Acr.UserDialogs;
 using ControllerApp.Interfaces.SqLite;
 using ControllerSubModule.Device;
-using TimeZone = ControllerApp.Entities.TimeZone;
-using WarrantyType = ControllerApp.Constants.WarrantyType;
 
 namespace ControllerApp.ViewModels.Base
 {

@@ -63,11 +63,11 @@ namespace ControllerApp.ViewModels.ControlPoint
             IAppSettingsService appSettingsService,
             IEvvirenDbContextFactory dataContext,
             Acr.UserDialogs.IUserDialogs userDialogs) : base(
-            appSettingsService: appSettingsService,
+            settingsService: appSettingsService,
             controllerTcpService: controllerTcpService,
             eventAggregator: eventAggregator,
             pageDialogService: pageDialogService,
-            dataContext: dataContext,
+            contextFactory: dataContext,
             userDialogs: userDialogs)
         {
             _navigationService = navigationService;

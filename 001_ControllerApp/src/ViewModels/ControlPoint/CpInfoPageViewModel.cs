@@ -8,7 +8,6 @@ using ControllerApp.Interfaces.SqLite;
 using ControllerApp.Models;
 using ControllerApp.Models.Controller;
 using ControllerApp.Models.WebApi;
-using ControllerApp.Models.WebApi.Response;
 using ControllerApp.Resources;
 using ControllerSubModule.Device;
 using ControllerSubModule.Models.Evviren;

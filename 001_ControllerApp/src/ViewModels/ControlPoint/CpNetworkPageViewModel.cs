@@ -647,7 +647,7 @@ namespace ControllerApp.ViewModels.ControlPoint
                                   };
                 options.SelectedItem = options.Items.Find(it => (ControllerWorkMode) it.Data == ControllerWorkMode);
 
-                await _navigationService.NavigateAsync(nameof(PickerSelectionPage),
+                await _navigationService.NavigateAsync(nameof(Views.PickerSelectionPage),
                                                        ("Options", options));
 
             }
@@ -1073,7 +1073,7 @@ namespace ControllerApp.ViewModels.ControlPoint
                                                    }
 
                                                    HideLoader();
-                                                   await _navigationService.NavigateAsync(nameof(CloudSettingsPage));
+                                                   await _navigationService.NavigateAsync(nameof(Views.Settings.CloudSettingsPage));
                                                });
         }
 

@@ -1,7 +1,6 @@
 using Acr.UserDialogs;
 using ControllerApp.Entities;
 using ControllerApp.Events;
-using ControllerApp.Events.Base;
 using ControllerApp.Extensions;
 using ControllerApp.Interfaces;
 using ControllerApp.Interfaces.SqLite;

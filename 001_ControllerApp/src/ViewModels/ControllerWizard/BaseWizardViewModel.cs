@@ -87,7 +87,7 @@ namespace ControllerApp.ViewModels.ControllerWizard
                 LogMethodEnded(nameof(OnCancel));
             }
         }
-        protected virtual async Task FinishSetup(ControlPointVm cp,bool p2p)
+        protected virtual async Task FinishSetup(ControlPointVm cp,bool p2p = false)
         {
             LogMethodStarted(nameof(FinishSetup));
             // The mode is forced to Standalone while commands go straight to the controller's

@@ -2,7 +2,6 @@ using AutoMapper;
 using ControllerApp.Constants;
 using ControllerApp.Entities;
 using ControllerApp.Events;
-using ControllerApp.Events.Param;
 using ControllerApp.Extensions;
 using ControllerApp.Interfaces;
 using ControllerApp.Interfaces.Storage;

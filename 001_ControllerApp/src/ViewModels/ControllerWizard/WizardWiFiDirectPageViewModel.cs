@@ -1,7 +1,6 @@
 using AutoMapper;
 using ControllerApp.Constants;
 using ControllerApp.Entities;
-using ControllerApp.Entities.AppSettings;
 using ControllerApp.Extensions;
 using ControllerApp.Helpers;
 using ControllerApp.Interfaces;
@@ -25,8 +24,6 @@ using Acr.UserDialogs;
 using ControllerApp.Constants.Events;
 using ControllerApp.Interfaces.SqLite;
 using Xamarin.Forms;
-using Protocol = ControllerApp.Entities.Protocol;
-using TimeZone = ControllerApp.Entities.TimeZone;
 
 namespace ControllerApp.ViewModels.ControllerWizard
 {
@@ -128,6 +125,11 @@ namespace ControllerApp.ViewModels.ControllerWizard
                 : AppResource.PleaseEnterPasswordForControllerAP;
         }
 
+        /// <summary>
+        /// In standalone mode the controller keeps its own access point and joins no network.
+        /// </summary>
+        private bool UseLocalNetworkControlPoint => ControlPoint?.ConnectionModeCode == ConnectionMode.Standalone;
+
         public bool IsWifiPasswordEnabled
         {
             get => _isWifiPasswordEnabled;
@@ -148,9 +150,8 @@ namespace ControllerApp.ViewModels.ControllerWizard
             // connection below carry on.
             PageDialogService.DisplayAlertAsync(AppResource.Waring, DirectText, AppResource.Ok);
 
-            // A null Password counts here only through IsEmpty, so a secured network with no entry
-            // stops before anything is sent.
-            if (SelectedNetwork?.HasPassword == true && Password.IsEmpty())
+            // A secured network with no password entered stops before anything is sent.
+            if (SelectedNetwork?.HasPassword == true && string.IsNullOrEmpty(Password))
             {
                 PageDialogService.DisplayAlertAsync(AppResource.Waring, ValidationResource.PasswordReq, AppResource.Ok);
                 return;
@@ -160,7 +161,7 @@ namespace ControllerApp.ViewModels.ControllerWizard
             {
                 // The choice is written onto the shared control point before any connection
                 // attempt, so a later failure leaves it changed.
-                ControlPoint.WifiSSID = SelectedNetwork?.Ssid;
+                ControlPoint.WifiSSID = SelectedNetwork?.Name;
                 ControlPoint.WifiPassword = Password;
 
                 // Only logs that a password was set; the password itself is not passed to the
@@ -172,36 +173,11 @@ namespace ControllerApp.ViewModels.ControllerWizard
 
                 if (UseLocalNetworkControlPoint == false)
                 {
-                    // Default network keys are left out of the packet sent to join the network.
-                    var packet = ControlPoint.GetPacketFromControlPoint(SettingsService, withoutDefaultNetworkKeys: true);
-                    var result = await ControllerTcpService.ConnectToNetwork(packet, withAnalytics: true);
-
-                    if (result.IsSuccess == false)
-                    {
-                        DisplayError(result.ErrorMessage, "CONTROLLER");
-                        return;
-                    }
+                    // The controller joins the chosen network and must report an address on it;
+                    // VerifyWifi throws a ControllerException when it does not.
+                    await VerifyWifi(ControlPoint);
                 }
-                // Added before the network is restored, but only used if navigation is reached.
                 nav.Add(NavigationParametersConstants.NetworkConnection, ConnectionMode.Network);
-
-                if (UseLocalNetworkControlPoint == false)
-                {
-                    // After the controller joins the new network, it must be reachable again; if
-                    // not, the installer is told to move within Wi-Fi range and the step stays
-                    // put.
-                    var restored = await RestoreNetwork();
-
-                    if (restored == false)
-                    {
-                        LogEvent(EvvirenMobileEvents.ControlPointPingFailed);
-                        UserDialogs.ShowToast(AppResource.PleaseMoveToWifiArea);
-                        // The finally block hides the loading indicator again, so this call is
-                        // repeated harmlessly.
-                        UserDialogs.HideLoading();
-                        return;
-                    }
-                }
 
                 nav.Add(NavigationParametersConstants.WizardControlPoint, ControlPoint);
                 nav.Add("WizardInstallationMode", _wizardMode);

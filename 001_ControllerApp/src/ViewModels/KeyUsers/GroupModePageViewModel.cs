@@ -294,7 +294,7 @@ namespace ControllerApp.ViewModels.KeyUsers
                     {
                         var items = _mapper.Map<List<KeyUserVm>>(await _keyUserService.GetListKeyUsers());
 
-                        LoadingHelper.SetPercentIndication();
+                        LoadingHelper.SetPercentIndication(true);
                         // Subscribed only when the user agrees to sync; the finally block
                         // unsubscribes in every path, so repeated runs do not stack handlers.
                         _syncService.ItemUploaded += SyncServiceOnItemUploaded;

@@ -723,7 +723,7 @@ namespace ControllerApp.ViewModels.KeyUsers
 
                 await using var context = _contextFactory.CreateEvvirenDbContext();
 
-                List<ControlPoint> cps = await context.ControlPoints
+                List<Entities.ControlPoint> cps = await context.ControlPoints
                     .ToListAsync();
 
                 if (cps != null)

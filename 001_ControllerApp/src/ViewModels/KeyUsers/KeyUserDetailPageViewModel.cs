@@ -218,12 +218,12 @@ namespace  ControllerApp.ViewModels.KeyUsers
                 if (SelectedKeyType != null)
                 {
                     await _navigationService.NavigateAsync(nameof(Views.KeyUsers.KeyTypePage),
-                        new NavigationParameters($"{nameof(KeyType)}={SelectedKeyType.Code}&{nameof(BaseUserVm.UserTitle)}={_keyUser?.Name}&{nameof(BasePanelVm.SubTitle)}={AppResource.UserIdType}"));
+                        new NavigationParameters($"{nameof(KeyType)}={SelectedKeyType.Code}&{nameof(KeyTypePageViewModel.UserTitle)}={_keyUser?.Name}&{nameof(KeyTypePageViewModel.SubTitle)}={AppResource.UserIdType}"));
                 }
                 else
                 {
                     await _navigationService.NavigateAsync(nameof(Views.KeyUsers.KeyTypePage),
-                        new NavigationParameters($"{nameof(BaseUserVm.UserTitle)}={_keyUser?.Name}&{nameof(BasePanelVm.SubTitle)}={AppResource.UserIdType}"));
+                        new NavigationParameters($"{nameof(KeyTypePageViewModel.UserTitle)}={_keyUser?.Name}&{nameof(KeyTypePageViewModel.SubTitle)}={AppResource.UserIdType}"));
                 }
             }
             catch (Exception ex)

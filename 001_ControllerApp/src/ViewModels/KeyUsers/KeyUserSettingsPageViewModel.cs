@@ -166,7 +166,7 @@ namespace ControllerApp.ViewModels.KeyUsers
                     {
                         await DeleteKey(key, async (vm) =>
                         {
-                            await _navigationService.NavigateAsync(nameof(KeyAssignPage),
+                            await _navigationService.NavigateAsync(nameof(Views.KeyUsers.KeyAssignPage),
                                 new NavigationParameters()
                                 {
                                     { nameof(KeyVm), vm }
@@ -176,7 +176,7 @@ namespace ControllerApp.ViewModels.KeyUsers
                 }
                 else
                 {
-                    await _navigationService.NavigateAsync(nameof(KeyAssignPage),
+                    await _navigationService.NavigateAsync(nameof(Views.KeyUsers.KeyAssignPage),
                         new NavigationParameters()
                         {
                             { nameof(KeyVm), key }

@@ -15,7 +15,6 @@ using ControllerApp.Models;
 using ControllerApp.Models.Controller;
 using ControllerApp.Resources;
 using ControllerApp.ViewModels.Base;
-using ControllerApp.Views.Filters;
 using ControllerApp.Views.Popups;
 using ControllerSubModule.Device;
 using Prism.Commands;
@@ -56,7 +55,7 @@ namespace ControllerApp.ViewModels.Monitor
        
         private bool _isPopupShown;
         private List<KeyUser> _keyUsers;
-        private List<ControlPoint> _controlPoints;
+        private List<Entities.ControlPoint> _controlPoints;
 
         public OnlineEventsMonitorPageViewModel( INavigationService navigationService, IAppSettingsService appSettingsService,
             IControlPointService controlPointService, IControllerTcpService controllerTcpService, IMapper mapper, IKeyUserService keyUserService, IPageDialogService pageDialogService, IEvvirenDbContextFactory contextFactory, IUserDialogs dialogs, IEventAggregator eventAggregator ) : base( dialogs )

@@ -17,7 +17,6 @@ using Prism.Services;
 using System.Globalization;
 using ControllerSubModule.Device;
 using ControllerSubModule.Models.Evviren;
-using ControllerSubModule.UdpProtocol.Crypto;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

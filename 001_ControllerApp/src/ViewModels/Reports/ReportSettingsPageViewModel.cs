@@ -362,7 +362,7 @@ namespace ControllerApp.ViewModels.Reports
                                             IMapper mapper, IAppSettingsService appSettingsService,
                                             IPageDialogService pageDialogService, IControllerSyncService controllerSyncService,
                                             IEvvirenDbContextFactory contextFactory, IUserDialogs userDialogs, 
-                                            IEventAggregator eventAggregator, IUserDialogs dialogs):base(dialogs: dialogs)
+                                            IEventAggregator eventAggregator, IUserDialogs dialogs):base(dialogs)
         {
             _navigationService = navigationService;
             _controlPointService = controlPointService;

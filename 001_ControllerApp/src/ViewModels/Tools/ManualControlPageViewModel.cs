@@ -157,7 +157,7 @@ namespace ControllerApp.ViewModels.Tools
                 if (ConnectionState != ConnectionState.Offline)
                 {
                     // Free passage is allowed only when the relay is under control.
-                    IsFreePassageEnabled = item.RelayModeCode != RelayControlMode.NoControl;
+                    IsFreePassageEnabled = Enum.IsDefined(item.RelayModeCode);
 
                     var result = await Task.Run(async () =>
                         await ControllerTcpService.GetManualControlInfo(

@@ -184,8 +184,8 @@ namespace ControllerApp.Views.ControllerWizard
                 Spacing = 0,
                 Margin = new Thickness(10, 10)
             };
-            var agreementCheckBox = new CheckBox();
-            agreementCheckBox.SetBinding(CheckBox.IsCheckedProperty, nameof(WizardSignUpPageViewModel.Agreement));
+            var agreementCheckBox = new Xamarin.Forms.CheckBox();
+            agreementCheckBox.SetBinding(Xamarin.Forms.CheckBox.IsCheckedProperty, nameof(WizardSignUpPageViewModel.Agreement));
             agreementPanel.Children.Add(agreementCheckBox);
             agreementPanel.Children.Add(new Label
             {

@@ -18,7 +18,7 @@ namespace ControllerApp.Views.KeyUsers
         /// </summary>
         private void InitializeComponent()
         {
-            SetBinding(TitleProperty, nameof(KeyAssignPageViewModel.UserTitle));
+            this.SetBinding(TitleProperty, nameof(KeyAssignPageViewModel.UserTitle));
 
             var codeHelpButton = CreateHelpButton();
             var codeAssignedCheckBox = CreateAssignedCheckBox(nameof(KeyAssignPageViewModel.CodeAssigned));
