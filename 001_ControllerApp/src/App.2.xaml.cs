@@ -28,9 +28,11 @@ namespace ControllerApp
         /// </summary>
         private void InitializeComponent()
         {
-            var colorsResources = LoadStyles("Resources/Styles/ColorsResources.xaml");
-            var baseStyles = LoadStyles("Resources/Styles/BaseStyles.xaml");
-            var swipeButtonsResources = LoadStyles("Resources/Styles/SwipeButtonsResources.xaml");
+            // The dictionaries are created directly: Resources["key"] below finds keys only in a
+            // merged dictionary's own entries, not in one loaded by path.
+            var colorsResources = new Resources.Styles.ColorsResources();
+            var baseStyles = new Resources.Styles.BaseStyles();
+            var swipeButtonsResources = new Resources.Styles.SwipeButtonsResources();
 
             SetValue(Xamarin.Forms.PlatformConfiguration.AndroidSpecific.Application.WindowSoftInputModeAdjustProperty, Xamarin.Forms.PlatformConfiguration.AndroidSpecific.WindowSoftInputModeAdjust.Pan);
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Application.PanGestureRecognizerShouldRecognizeSimultaneouslyProperty, true);

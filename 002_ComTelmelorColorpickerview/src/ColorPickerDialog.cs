@@ -73,7 +73,7 @@ namespace Com.Telmelor.Colorpickerview {
 		[global::Android.Runtime.Register ("com/telmelor/colorpickerview/ColorPickerDialog$Builder", DoNotGenerateAcw=true)]
 		public class Builder : global::AndroidX.AppCompat.App.AlertDialog.Builder {
 			static Delegate cb_getColorPickerView;
-			public virtual global::Com.Telmelor.Colorpickerview.ColorPickerViewDotNet ColorPickerView {
+			public virtual unsafe global::Com.Telmelor.Colorpickerview.ColorPickerViewDotNet ColorPickerView {
 				// Metadata.xml XPath method reference: path="/api/package[@name='com.telmelor.colorpickerview']/class[@name='ColorPickerDialog.Builder']/method[@name='getColorPickerView' and count(parameter)=0]"
 				[Register ("getColorPickerView", "()Lcom/telmelor/colorpickerview/ColorPickerView;", "GetGetColorPickerViewHandler")]
 				get {

@@ -52,7 +52,7 @@ namespace Com.Telmelor.Colorpickerview.Sliders
 
 		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.telmelor.colorpickerview.sliders']/class[@name='AlphaTileDrawable']/constructor[@name='AlphaTileDrawable' and count(parameter)=0]"
 		[Register (".ctor", "()V", "")]
-		public AlphaTileDrawable () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+		public unsafe AlphaTileDrawable () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
 			// The handle is already set when the runtime builds this object as the peer of a Java
 			// instance it created itself. Creating a second Java instance here would leave two
@@ -266,7 +266,7 @@ namespace Com.Telmelor.Colorpickerview.Sliders
 
 			// Metadata.xml XPath constructor reference: path="/api/package[@name='com.telmelor.colorpickerview.sliders']/class[@name='AlphaTileDrawable']/class[@name='AlphaTileDrawable.Builder']/constructor[@name='AlphaTileDrawable.Builder' and count(parameter)=0]"
 			[Register (".ctor", "()V", "")]
-			public Builder () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+			public unsafe Builder () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 			{
 				if (Handle != IntPtr.Zero)
 					return;

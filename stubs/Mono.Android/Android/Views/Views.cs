@@ -39,6 +39,11 @@ namespace Android.Views
             Context = context;
         }
 
+        // A bound view class's wrapper of its Java object.
+        protected View(System.IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
         public Context Context { get; }
         public int Id { get; set; }
         public ViewGroup Parent { get; internal set; }
@@ -96,6 +101,10 @@ namespace Android.Views
         {
         }
 
+        protected ViewGroup(System.IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
         public int ChildCount => _children.Count;
 
         public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
@@ -126,6 +135,13 @@ namespace Android.Views
     }
 }
 
+namespace Android.Views
+{
+    public sealed class MotionEvent : Java.Lang.Object
+    {
+    }
+}
+
 namespace Android.Text
 {
     public static class TextUtils
@@ -146,6 +162,10 @@ namespace Android.Text
 
 namespace Android.Util
 {
+    public interface IAttributeSet : Android.Runtime.IJavaObject
+    {
+    }
+
     public enum ComplexUnitType
     {
         Px = 0,

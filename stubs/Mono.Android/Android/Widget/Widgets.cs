@@ -138,6 +138,20 @@ namespace Android.Widget
         }
     }
 
+    public class FrameLayout : ViewGroup
+    {
+        protected FrameLayout(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+    }
+
+    public class RelativeLayout : ViewGroup
+    {
+        protected RelativeLayout(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+    }
+
     public class ListView : ViewGroup
     {
         public ListView(Context context) : base(context)
