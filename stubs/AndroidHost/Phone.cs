@@ -25,8 +25,6 @@ namespace AndroidHost
         // How long a command may keep the app busy before the screen is shown anyway.
         public TimeSpan Settle = TimeSpan.FromSeconds(5);
         public TimeSpan StartSettle = TimeSpan.FromSeconds(60);
-        // Shows this application instead of launching MainActivity (for trying the screen without the Android head).
-        public Func<Application> App;
     }
 
     public sealed class Phone : IDisposable
@@ -43,9 +41,7 @@ namespace AndroidHost
         private string _loading;
         private string _lastBody;
         private List<ScreenItem> _items = new List<ScreenItem>();
-#if DROID
         private ControllerApp.Droid.MainActivity _activity;
-#endif
 
         public UiThread Ui { get; } = new UiThread();
         // Raised (on any thread) when something arrives on its own: a toast, a dialog, a question, a crash.
@@ -86,18 +82,9 @@ namespace AndroidHost
 
             Ui.Invoke(() =>
             {
-                if (_options.App != null)
-                {
-                    (Application.Current = _options.App()).SendStart();
-                    return;
-                }
-#if DROID
                 _activity = new ControllerApp.Droid.MainActivity();
                 // The system hands the activity its base context: this machine's resources and configuration.
                 _activity.Launch(Android.App.Application.Context ?? new Android.Content.Context(), null);
-#else
-                throw new InvalidOperationException("The host was built without 003_ControllerAppDroid (ControllerApp.Droid.csproj); there is no MainActivity to launch.");
-#endif
             });
             Settle(_options.StartSettle);
         }
@@ -202,20 +189,8 @@ namespace AndroidHost
 
         private void Back()
         {
-#if DROID
-            if (_activity != null)
-            {
-                _activity.OnBackPressed();
-                if (_activity.IsFinishing) Notice("[back] the activity finished: the app is closed");
-                return;
-            }
-#endif
-            // Without the activity: what Android's back does to popups, modal pages and the page stack.
-            var main = Application.Current?.MainPage;
-            var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
-            if (popup != null) PopupNavigation.Instance.RemovePageAsync(popup);
-            else if (main?.Navigation.ModalStack.LastOrDefault() is Page modal) { if (!modal.SendBackButtonPressed()) main.Navigation.PopModalAsync(); }
-            else if (main != null && !main.SendBackButtonPressed()) Notice("[back] the app was left");
+            _activity.OnBackPressed();
+            if (_activity.IsFinishing) Notice("[back] the activity finished: the app is closed");
         }
 
         // The screen now; notices that came since the last screen are listed first, once.

@@ -192,9 +192,11 @@ namespace AndroidHost
 
         private void ItemRows(ItemsView iv, int depth)
         {
-            if (iv is StructuredItemsView siv && siv.Header is View header) Walk(header, depth);
-            var views = Rows.GetOrCreateValue(iv);
-            var seen = new HashSet<object>();
+            // As Forms' renderers do, the header and footer join the list, so they take its binding context.
+            if (iv is StructuredItemsView siv && siv.Header is View header) Walk(Adopt(iv, header), depth);
+            // Rows are kept by the item itself: an item's own equality may change while it is edited.
+            var views = Rows.GetValue(iv, _ => new Dictionary<object, View>(ReferenceEqualityComparer.Instance));
+            var seen = new HashSet<object>(ReferenceEqualityComparer.Instance);
             foreach (var item in iv.ItemsSource ?? Array.Empty<object>()) ItemRow(iv, views, seen, item, depth);
             foreach (var gone in views.Keys.Where(k => !seen.Contains(k)).ToList())
             {
@@ -203,7 +205,13 @@ namespace AndroidHost
             }
             if (seen.Count == 0 && iv.EmptyView is View empty) Walk(empty, depth);
             else if (seen.Count == 0 && iv.EmptyView != null) Add("label", iv.EmptyView.ToString(), iv, depth);
-            if (iv is StructuredItemsView footerView && footerView.Footer is View footer) Walk(footer, depth);
+            if (iv is StructuredItemsView footerView && footerView.Footer is View footer) Walk(Adopt(iv, footer), depth);
+        }
+
+        private static View Adopt(ItemsView iv, View view)
+        {
+            if (view.Parent != iv) iv.AddLogicalChild(view);
+            return view;
         }
 
         private void ItemRow(ItemsView iv, Dictionary<object, View> views, HashSet<object> seen, object item, int depth)

@@ -18,6 +18,8 @@ namespace ControllerDevice
     {
         /// <summary>0 = a free port.</summary>
         public int Port { get; set; } = 2777;
+        /// <summary>The loopback address listened on (a controller has its own IP on the network).</summary>
+        public string Address { get; set; } = "127.0.0.1";
         public uint SerialNumber { get; set; } = 100001;
         /// <summary>Null = state kept in memory only.</summary>
         public string StateFile { get; set; }
@@ -101,7 +103,7 @@ namespace ControllerDevice
         public void Start()
         {
             _cts = new CancellationTokenSource();
-            _listener = new TcpListener(IPAddress.Loopback, _options.Port);
+            _listener = new TcpListener(IPAddress.Parse(_options.Address), _options.Port);
             _listener.Start();
             Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
             lock (_sync)
@@ -109,7 +111,7 @@ namespace ControllerDevice
                 _state.Network.Port = Port;
                 Save();
             }
-            Log($"controller {SerialNumber} listening on 127.0.0.1:{Port}, state {StateFile ?? "(memory)"}, AP {_state.ApSsid}" +
+            Log($"controller {SerialNumber} listening on {_options.Address}:{Port}, state {StateFile ?? "(memory)"}, AP {_state.ApSsid}" +
                 (string.IsNullOrEmpty(_state.ApPassword) ? " (no password)" : " (password set)"));
             _ = AcceptLoop(_cts.Token);
         }

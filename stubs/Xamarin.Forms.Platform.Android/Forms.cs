@@ -36,6 +36,11 @@ namespace Xamarin.Forms
                 DependencyService.Register<ISystemResourcesProvider, Platform.Android.SystemResourcesProvider>();
                 // Renderers from [assembly: ExportRenderer], effects from [assembly: ResolutionGroupName] + [ExportEffect].
                 Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
+                // Xamarin.Forms resolves ResourceDictionary Source through "pack:///path" URIs; on
+                // .NET, System.IO.Packaging (the XLSX export) would register "pack" with a parser
+                // that refuses the empty host, so it is registered first, empty host allowed.
+                if (!UriParser.IsKnownScheme("pack"))
+                    UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority | GenericUriParserOptions.AllowEmptyAuthority), "pack", -1);
             }
             IsInitialized = true;
         }

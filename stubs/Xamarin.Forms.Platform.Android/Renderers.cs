@@ -232,8 +232,9 @@ namespace Xamarin.Forms.Platform.Android
             if (_control is CompoundButton compound)
                 compound.CheckedChange += (s, args) =>
                 {
-                    if (Element is Switch sw) sw.IsToggled = args.IsChecked;
-                    else if (Element is CheckBox box) box.IsChecked = args.IsChecked;
+                    // From the renderer, as Forms' own renderers do: a plain set would drop the element's one-way binding.
+                    if (Element is Switch) ((IElementController)Element).SetValueFromRenderer(Switch.IsToggledProperty, args.IsChecked);
+                    else if (Element is CheckBox) ((IElementController)Element).SetValueFromRenderer(CheckBox.IsCheckedProperty, args.IsChecked);
                 };
             Mirror();
         }

@@ -7,7 +7,9 @@ namespace ControllerApp.Entities
     {
         Standalone = 0,
         Network = 1,
-        Direct = 2,
+        // The code sets Standalone wherever it goes to the controller's direct address and reads
+        // Direct when it picks that address: the same mode.
+        Direct = Standalone,
         Router = 3
     }
 }

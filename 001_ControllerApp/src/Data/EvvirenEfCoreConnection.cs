@@ -9,7 +9,7 @@ namespace ControllerApp.Data
         /// Despite its name, the argument is a file path; null falls back to
         /// Constants.DatabasePath.
         /// </summary>
-        public EvvirenEfCoreConnection(string connectionString) : base($"Filename={connectionString ?? Constants.Constants.DatabasePath}")
+        public EvvirenEfCoreConnection(string connectionString) : base($"Filename={connectionString ?? Constants.Constants.DatabasePath};Pooling=False")
         {
         }
         /// <summary>

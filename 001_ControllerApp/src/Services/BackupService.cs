@@ -338,6 +338,7 @@ namespace ControllerApp.Services
             else
             {
                 await sourceConnection.CloseAsync();
+                await destinationConnection.CloseAsync();
 
                 System.IO.File.Copy(sourceConnection.DataSource, destinationConnection.DataSource, true);
             }

@@ -282,7 +282,15 @@ namespace Prism.Navigation
             {
                 var leaving = navPage.CurrentPage;
                 if (!CanNavigate(leaving, parameters)) throw new NavigationException("IConfirmNavigation returned false", leaving);
-                await navPage.PopAsync(animated);
+                lock (PoppingByService) PoppingByService.Add(leaving);
+                try
+                {
+                    await navPage.PopAsync(animated);
+                }
+                finally
+                {
+                    lock (PoppingByService) PoppingByService.Remove(leaving);
+                }
                 NavigatedFrom(leaving, parameters);
                 NavigatedTo(GetVisiblePage(), parameters);
                 Destroy(leaving);
@@ -296,7 +304,15 @@ namespace Prism.Navigation
                 var leaving = modals[modals.Count - 1];
                 var leavingShown = GetDeepestPage(leaving);
                 if (!CanNavigate(leavingShown, parameters)) throw new NavigationException("IConfirmNavigation returned false", leavingShown);
-                await host.Navigation.PopModalAsync(animated);
+                lock (PoppingByService) PoppingByService.Add(leaving);
+                try
+                {
+                    await host.Navigation.PopModalAsync(animated);
+                }
+                finally
+                {
+                    lock (PoppingByService) PoppingByService.Remove(leaving);
+                }
                 NavigatedFrom(leavingShown, parameters);
                 NavigatedTo(GetVisiblePage(), parameters);
                 Destroy(leaving);
@@ -335,6 +351,8 @@ namespace Prism.Navigation
             if (_popupHandlerAttached) return;
             _popupHandlerAttached = true;
             PopupNavigation.Instance.Popped += OnPopupPopped;
+            if (Application.Current != null)
+                Application.Current.ModalPopped += (s, e) => OnSystemGoBack(e.Modal, GetVisiblePage());
         }
 
         private static void OnPopupPopped(object sender, PopupNavigationEventArgs e)
@@ -371,6 +389,9 @@ namespace Prism.Navigation
 
             if (page is TabbedPage tabbed)
             {
+                // As Prism configures a tabbed page: the tabs its XAML declares are autowired too.
+                foreach (var tab in tabbed.Children.Where(c => !c.IsSet(ViewModelLocator.AutowireViewModelProperty)))
+                    ViewModelLocator.SetAutowireViewModel(tab, true);
                 var query = new NavigationParameters(q >= 0 ? segment.Substring(q + 1) : null);
                 foreach (var pair in query.Where(p => p.Key == "createTab"))
                     tabbed.Children.Add(CreatePage(pair.Value?.ToString() ?? string.Empty));
@@ -383,7 +404,23 @@ namespace Prism.Navigation
                 }
                 TrackActiveTab(tabbed);
             }
+            if (page is NavigationPage nav)
+                nav.Popped += (s, e) => OnSystemGoBack(e.Page, GetDeepestPage(nav));
             return page;
+        }
+
+        // A page the system's back button pops (not the service) still ends its lifecycle, and the
+        // page below hears of it.
+        private static void OnSystemGoBack(Page leaving, Page shown)
+        {
+            lock (PoppingByService)
+            {
+                if (PoppingByService.Contains(leaving)) return;
+            }
+            var parameters = new NavigationParameters();
+            NavigatedFrom(GetDeepestPage(leaving), parameters);
+            NavigatedTo(shown, parameters);
+            Destroy(leaving);
         }
 
         private static void TrackActiveTab(TabbedPage tabbed)

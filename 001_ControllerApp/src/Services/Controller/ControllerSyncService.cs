@@ -331,7 +331,8 @@ namespace ControllerApp.Services.Controller
                             return;
                         }
 
-                        userVm.RemoteId = (int)remoteId!;
+                        // The entity was mapped above, before the id existed, so it gets the id too.
+                        userVm.RemoteId = userVm.DbEntity.RemoteId = (int)remoteId!;
                         remoteIds.Add((int)remoteId);
                     }
 

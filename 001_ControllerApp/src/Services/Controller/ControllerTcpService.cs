@@ -1545,12 +1545,12 @@ namespace ControllerApp.Services.Controller
 			var portData = GetData(settingsPacket, 2, 20);
 			if (BitConverter.IsLittleEndian)
 				Array.Reverse(portData);
-			var port = BitConverter.ToInt16(portData, 0);
+			var port = BitConverter.ToUInt16(portData, 0);
 
 			var cloudPortData = GetData(settingsPacket, 2, 22);
 			if (BitConverter.IsLittleEndian)
 				Array.Reverse(cloudPortData);
-			var cloudPort = BitConverter.ToInt16(cloudPortData, 0);
+			var cloudPort = BitConverter.ToUInt16(cloudPortData, 0);
 
 			var cloudIdData = GetData(settingsPacket, 4, 24);
 			if (BitConverter.IsLittleEndian)

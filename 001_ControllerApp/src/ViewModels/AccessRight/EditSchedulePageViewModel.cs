@@ -437,8 +437,7 @@ namespace ControllerApp.ViewModels.AccessRight
                         //remove previous Time ranges in Sticky Item.
                         entity.Schedules ??= new List<TimeSchedule>();
                         // The entity's day list is rebuilt from scratch. Only the days currently
-                        // selected are added back. Unselected rows in _bindList still get the key
-                        // but keep their old times.
+                        // selected are added back; the stored rows of unselected days are removed.
                         entity.Schedules.Clear();
 
                         //Stickies Set
@@ -461,6 +460,10 @@ namespace ControllerApp.ViewModels.AccessRight
                             if (SelectedDays.Contains(item.WeekDay))
                             {
                                 entity.Schedules.Add(item);
+                            }
+                            else if (item.Id != 0)
+                            {
+                                context.TimeSchedules.Remove(item);
                             }
                         }
 

@@ -171,6 +171,22 @@ namespace ControllerApp.ViewModels.ControllerWizard
                     LogEvent(EvvirenMobileEvents.UiSetWizardWifiDirectWifiPassword);
                 }
 
+                if (_wiFiMode == WizardWiFiMode.Device)
+                {
+                    // The picked network is the controller's own access point: the phone joins it
+                    // and the wizard goes on as after a QR scan.
+                    ControlPoint.ApSSID = SelectedNetwork?.Name;
+                    ControlPoint.ApPassword = Password;
+                    var joined = await WiFiService.ConnectToWiFi(ControlPoint.ApSSID, Password,
+                        string.IsNullOrEmpty(Password) ? WiFiSecurity.Open : WiFiSecurity.WPA);
+                    if (joined.IsSuccess && await _directService.DirectConnect(ControlPoint))
+                    {
+                        await FillController();
+                        await NavigationService.NavigateAsync("WizardPage2", new NavigationParameters { { "ControlPointVm", ControlPoint } });
+                    }
+                    return;
+                }
+
                 if (UseLocalNetworkControlPoint == false)
                 {
                     // The controller joins the chosen network and must report an address on it;

@@ -273,9 +273,7 @@ namespace ControllerApp.ViewModels.KeyUsers
 
                             if (Apb is not null)
                             {
-                                // Only the view model is updated here; the entity passed to Update
-                                // does not receive the anti-passback value in this method.
-                                user.Antipassback = Apb.Value;
+                                user.Antipassback = user.DbEntity.Antipassback = Apb.Value;
                             }
 
                             // Flags each user as changed offline so a later sync knows it still

@@ -525,7 +525,8 @@ namespace  ControllerApp.ViewModels.KeyUsers
 
         private async void OnClone()
         {
-
+            // The form keeps its values and the next save adds them as a new user.
+            _keyUser = null;
         }
 
         #endregion

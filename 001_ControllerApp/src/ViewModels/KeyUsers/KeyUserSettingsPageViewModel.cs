@@ -266,9 +266,50 @@ namespace ControllerApp.ViewModels.KeyUsers
             _submitCommand ?? (_submitCommand = new DelegateCommand(OnSubmit, () => !IsBusy)
                 .ObservesProperty(() => IsBusy));
 
-        private void OnSubmit()
+        private async void OnSubmit()
         {
-            
+            try
+            {
+                LogMethodStarted(nameof(OnSubmit));
+                IsBusy = true;
+                LoadingHelper.SetPercentIndication(true);
+                await LoadingHelper.ShowHideLoadingPopup(true);
+                _syncService.ItemUploaded += SyncServiceOnItemUploaded;
+
+                // As for sharing a ViKey: all other users with this page's copy of the user, since
+                // the controllers receive the full user list.
+                var items = _mapper.Map<List<KeyUserVm>>(await _keyUserService.GetListKeyUsers(d => d.Id != _keyUser.Id));
+                items.Add(_keyUser);
+
+                await Task.Run(async () =>
+                {
+                    await _syncService.SyncAllKeyUsers(items);
+                    await _syncService.SyncViKeysInCloud();
+                });
+
+                _eventAggregator.GetEvent<KeyUserUpdatedEvent>().Unsubscribe(OnKeyUserUpdated);
+                _eventAggregator.GetEvent<KeyUserUpdatedEvent>().Publish(_keyUser);
+                _eventAggregator.GetEvent<KeyUserUpdatedEvent>().Subscribe(OnKeyUserUpdated);
+            }
+            catch (OperationCanceledException)
+            {
+            }
+            catch (ControllerException e) when (e.ErrorCode == -1001)
+            {
+            }
+            catch (Exception e)
+            {
+                LogError(e, nameof(OnSubmit));
+            }
+            finally
+            {
+                LoadingHelper.SetPercentIndication(false);
+                LoadingHelper.ProgressUpdated(0);
+                _syncService.ItemUploaded -= SyncServiceOnItemUploaded;
+                await LoadingHelper.ShowHideLoadingPopup(false);
+                IsBusy = false;
+                LogMethodEnded(nameof(OnSubmit));
+            }
         }
 
         public DelegateCommand<KeyVm> ShareCommand =>

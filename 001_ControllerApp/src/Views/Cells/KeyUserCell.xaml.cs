@@ -147,16 +147,17 @@ namespace ControllerApp.Views.Cells
 
 
         /// <summary>
-        /// Tapping the row sets the ListView selection manually, since the tap recognizer on the
-        /// row takes the tap; nothing happens if the parent is not a ListView.
+        /// Tapping the row sets the list's selection manually, since the tap recognizer on the
+        /// row takes the tap; the selection is cleared again so the same row can be tapped twice.
         /// </summary>
         private void TapGestureRecognizer_OnTapped(object sender, EventArgs e)
         {
             if (sender is ContentView contentView)
             {
-                if (Parent is ListView control)
+                if (Parent is SelectableItemsView control)
                 {
                     control.SelectedItem = (contentView).BindingContext;
+                    control.SelectedItem = null;
                 }
             }
         }

@@ -1,3 +1,4 @@
+using ControllerApp.Models;
 using ControllerApp.ViewModels.KeyUsers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -22,7 +23,7 @@ namespace ControllerApp.Views.KeyUsers
 
             var codeHelpButton = CreateHelpButton();
             var codeAssignedCheckBox = CreateAssignedCheckBox(nameof(KeyAssignPageViewModel.CodeAssigned));
-            var controlPointPicker = new Picker();
+            var controlPointPicker = new Picker { ItemDisplayBinding = new Binding(nameof(ControlPointVm.Name)) };
             controlPointPicker.SetBinding(Picker.ItemsSourceProperty, nameof(KeyAssignPageViewModel.PickerItems));
             controlPointPicker.SetBinding(Picker.SelectedItemProperty, nameof(KeyAssignPageViewModel.SelectedPickerItem));
             var assignCodeButton = new Button { Text = "Code aufbuchen" };

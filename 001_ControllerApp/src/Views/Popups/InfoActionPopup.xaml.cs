@@ -4,6 +4,7 @@ using Xamarin.Forms.Xaml;
 
 namespace ControllerApp.Views.Popups
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InfoActionPopup : BasePopupPage
     {
         /// <summary>

@@ -2,6 +2,7 @@ using ControllerApp.ViewModels.Popups;
 
 namespace ControllerApp.Views.Popups
 {
+    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class ManualCardInputPopup
     {
         /// <summary>

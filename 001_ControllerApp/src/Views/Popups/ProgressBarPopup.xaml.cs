@@ -8,6 +8,7 @@ using Xamarin.Forms.Xaml;
 
 namespace ControllerApp.Views.Popups
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProgressBarPopup : Base.BasePopupPage, IDestructible
     {
         private readonly IEventAggregator _eventAggregator;

@@ -3,6 +3,7 @@ namespace ControllerApp.Views.Popups
     using Xamarin.Forms; 
     using Xamarin.Forms.Xaml; 
      
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SimpleAddEditPopup : global::ControllerApp.Views.Base.BasePopupPage 
     {
         /// <summary>
