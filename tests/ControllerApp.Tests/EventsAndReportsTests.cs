@@ -14,6 +14,7 @@ using ControllerApp.Interfaces.Storage;
 using ControllerApp.Models;
 using Microsoft.EntityFrameworkCore;
 using Prism.Navigation;
+using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace ControllerApp.Tests
@@ -122,6 +123,49 @@ namespace ControllerApp.Tests
                     await _app.Resolve<IApiEvvirenLimitsProvider>().Initialize();
                 });
             }
+        }
+
+        [Fact]
+        public void J18_ShareViKey_PreparesTheFile_AndHandsItToTheShareService()
+        {
+            var email = $"j18-{Guid.NewGuid():N}@example.com";
+            _app.Cloud.AddAccount(email, "secret1");
+            var settings = _app.Resolve<IAppSettingsService>();
+            _cleanup.Add(() => _app.Run(() => settings.ClearCloudCredentials()));
+            var issued = _app.Run(async () =>
+            {
+                var response = await _app.Resolve<IWebApiService>().Login(settings.WebApiUrl, email, "secret1");
+                await settings.SaveCredentials(response);
+                settings.IsCloud = true;
+                return (await _app.Resolve<IWebApiService>().GetViKey()).Content.Data.Key;
+            });
+            var user = new KeyUser
+            {
+                Name = "Vera", Surname = "Share",
+                Keys = new[] { new UserKey { Number = KeyNumber.Key1, Type = UserKeyType.ViKey, RawKey = issued.Value, AdditionalData = issued.Password,
+                    Key = issued.Value.GetCardBytes(), DateIssued = DateTime.Now } }
+            };
+            _app.Run(async () =>
+            {
+                await using var context = _app.Resolve<IEvvirenDbContextFactory>().CreateEvvirenDbContext();
+                await context.KeyUsers.AddAsync(user);
+                await context.CommitAsync();
+            });
+            _app.Run(() => _app.Resolve<INavigationService>().NavigateAsync("KeyUserSettingsPage", ("KeyUserVm", _app.Resolve<IMapper>().Map<KeyUserVm>(user))));
+            _app.Phone.WaitFor("[KeyUserSettingsPage]");
+
+            _app.Phone.Invoke(() =>
+            {
+                var vm = (ControllerApp.ViewModels.KeyUsers.KeyUserSettingsPageViewModel)Xamarin.Forms.Application.Current.MainPage.Descendants()
+                    .OfType<ControllerApp.Views.KeyUsers.KeyUserSettingsPage>().Last().BindingContext;
+                vm.ShareCommand.Execute(vm.Keys.Single(k => k.Type == UserKeyType.ViKey));
+            });
+
+            for (var i = 0; i < 50 && Xamarin.Essentials.HostScreen.LastShareRequest?.Title != "ViKey"; i++) Thread.Sleep(100);
+            var share = Xamarin.Essentials.HostScreen.LastShareRequest;
+            Assert.Equal("ViKey", share.Title);
+            Assert.Equal(Constants.Constants.TempViKeyFilePath, share.File.FullPath);
+            Assert.NotEmpty(File.ReadAllBytes(share.File.FullPath));
         }
 
         /// <summary>
