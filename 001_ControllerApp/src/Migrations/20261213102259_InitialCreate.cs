@@ -1,4 +1,6 @@
 ﻿using System;
+using ControllerApp.Services.SqLite;
+using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 
 #nullable disable
@@ -6,6 +8,8 @@ using Microsoft.EntityFrameworkCore.Migrations;
 namespace ControllerApp.Migrations
 {
     /// <inheritdoc />
+    [DbContext(typeof(EvvirenDbContext))]
+    [Migration("20261213102259_InitialCreate")]
     public partial class InitialCreate : Migration
     {
         /// <inheritdoc />
