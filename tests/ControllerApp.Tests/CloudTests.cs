@@ -218,6 +218,31 @@ namespace ControllerApp.Tests
             }
         }
 
+        [Fact]
+        public void J11_FirmwareCheck_FindsANewerVersionForTheModel_AndNoneWhenUpToDate()
+        {
+            var email = $"j11-{Guid.NewGuid():N}@test.example";
+            _app.Cloud.AddAccount(email, "password1");
+            _app.Cloud.SetFirmware("LRM2CRS", "2.6");
+            try
+            {
+                OpenCloudAccount();
+                SignInOnScreen(email, "password1");
+                var api = _app.Resolve<IWebApiService>();
+
+                var older = _app.Run(() => api.CheckUpdate("LRM2CRS", "2.5.0"));
+                var current = _app.Run(() => api.CheckUpdate("LRM2CRS", "2.6"));
+
+                Assert.Equal("2.6", older.Content.Update);
+                Assert.Equal("127.0.0.1", older.Content.Info.Ip);
+                Assert.Equal("0", current.Content.Update);
+            }
+            finally
+            {
+                SignOut();
+            }
+        }
+
         private static async Task<bool> Any(IEvvirenDbContextFactory factory, Func<EvvirenDbContext, Task<bool>> query)
         {
             await using var context = (EvvirenDbContext)factory.CreateEvvirenDbContext();
