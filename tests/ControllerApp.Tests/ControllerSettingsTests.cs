@@ -103,14 +103,15 @@ namespace ControllerApp.Tests
             Tap("tap: Normal Closed Lock");
             Tap("toolbar: ic_action_ok");
             Tap("entry: 3", "type", "7");
+            Tap("entry: J9 main door", "type", "J9 side door");
             var screen = Tap("toolbar: Submit");
 
             Assert.Contains("[toast] Data successfully changed", screen);
             var settings = device.State.Settings;
             Assert.Equal((1, 1, 2000, 7, true), (settings.WorkMode, settings.RelayMode, settings.RelayImpulseMs, settings.RelayDelaySeconds, settings.LockMode));
             var stored = Stored(id);
-            Assert.Equal((WorkMode.TwoDirection, RelayMode.ImpulseMode, 2d, 7, false),
-                (stored.WorkModeCode, stored.RelayModeCode, stored.RelayImpulseTime, stored.RelayDelayTime, stored.LockMode));
+            Assert.Equal((WorkMode.TwoDirection, RelayMode.ImpulseMode, 2d, 7, false, "J9 side door"),
+                (stored.WorkModeCode, stored.RelayModeCode, stored.RelayImpulseTime, stored.RelayDelayTime, stored.LockMode, stored.Name));
         }
 
         [Fact]

@@ -377,6 +377,7 @@ namespace ControllerApp.ViewModels.ControlPoint {
             _showHiddenMenuCommand ?? (_showHiddenMenuCommand = new DelegateCommand(OnShowHiddenMenu, () => !IsBusy));
 
         private void OnShowHiddenMenu() {
+            IsHiddenMenuVisible = !IsHiddenMenuVisible;
         }
 
         #endregion
