@@ -26,7 +26,7 @@ namespace ControllerApp.Tests
             var screen = _app.Home();
 
             Assert.Contains("Control Panel [ControlPanelPage]", screen);
-            Assert.True(File.Exists(Path.Combine(_app.DataDir, "evviren.db3")));
+            Assert.True(File.Exists(Path.Combine(_app.DataDir, "controllers.db3")));
             await using var context = (EvvirenDbContext)_app.Resolve<IEvvirenDbContextFactory>().CreateEvvirenDbContext();
             Assert.True(context.AllMigrationsApplied());
             Assert.Contains(context.KeyAccessSchedules, s => s.Name == "24/7");

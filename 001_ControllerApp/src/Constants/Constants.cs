@@ -15,7 +15,7 @@ namespace ControllerApp.Constants
         private static string DataFolder =>
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
 
-        public static string DatabasePath => Path.Combine(DataFolder, "evviren.db3");
+        public static string DatabasePath => Path.Combine(DataFolder, "controllers.db3");
 
         /// <summary>
         /// The backup that is shared; the .db3 extension is what restore accepts.
