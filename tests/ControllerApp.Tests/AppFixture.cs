@@ -76,6 +76,13 @@ namespace ControllerApp.Tests
             Phone.Dispose();
             Device.Dispose();
             Cloud.Dispose();
+            try
+            {
+                Directory.Delete(DataDir, true);
+            }
+            catch (IOException)
+            {
+            }
         }
     }
 }
