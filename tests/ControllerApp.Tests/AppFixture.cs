@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using AndroidHost;
 using Prism.Ioc;
@@ -69,6 +71,16 @@ namespace ControllerApp.Tests
         {
             Run(() => Resolve<INavigationService>().NavigateAsync("/MainPage/NavigationPage/ControlPanelPage"));
             return Phone.WaitFor("Control Panel");
+        }
+
+        /// <summary>
+        /// The number of the screen's first element whose line holds the text.
+        /// </summary>
+        public static int ItemOf(string screen, string text)
+        {
+            var line = screen.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => Regex.IsMatch(l, @"^\[\d+\]") && l.Contains(text))
+                       ?? throw new InvalidOperationException($"'{text}' is not on the screen:\n{screen}");
+            return int.Parse(Regex.Match(line, @"^\[(\d+)\]").Groups[1].Value);
         }
 
         public void Dispose()

@@ -286,12 +286,6 @@ namespace ControllerApp.Tests
 
         private string Type(string text, string value) => _app.Phone.Run($"type {Find(text)} {value}");
 
-        private int Find(string text)
-        {
-            var lines = _app.Phone.Screen().Split('\n');
-            var line = lines.FirstOrDefault(l => Regex.IsMatch(l, @"^\s*\[\d+\]") && l.Contains(text))
-                       ?? throw new InvalidOperationException($"'{text}' is not on the screen:\n" + string.Join("\n", lines));
-            return int.Parse(Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
-        }
+        private int Find(string text) => AppFixture.ItemOf(_app.Phone.Screen(), text);
     }
 }

@@ -240,15 +240,7 @@ namespace ControllerApp.Tests
         {
             var (device, cp) = AddController("J29 door");
             var name = "J29 " + Guid.NewGuid().ToString("N").Substring(0, 6);
-            _app.Home();
-            _app.Phone.Run("menu");
-            _app.Phone.Run("tap 8");
-            _app.Phone.WaitFor("[ReportsPage]");
-            _app.Phone.Run("tap 1");
-            _app.Phone.WaitFor("[ReportSettingsPage]");
-            _app.Phone.Run($"type 4 {name}");
-            var picker = _app.Phone.Run("tap 15");
-            _app.Phone.Run($"tap {ItemOf(picker, cp.Name)}");
+            NewPresetFor(name, cp);
             _app.Phone.Run("tap 1");
             var list = _app.Phone.WaitFor(name);
             var stored = Presets(name).Single();
@@ -274,15 +266,7 @@ namespace ControllerApp.Tests
             var user = AddUser("Rita", card, device);
             device.PresentCard(card);
             var name = "J30 " + Guid.NewGuid().ToString("N").Substring(0, 6);
-            _app.Home();
-            _app.Phone.Run("menu");
-            _app.Phone.Run("tap 8");
-            _app.Phone.WaitFor("[ReportsPage]");
-            _app.Phone.Run("tap 1");
-            _app.Phone.WaitFor("[ReportSettingsPage]");
-            _app.Phone.Run($"type 4 {name}");
-            var picker = _app.Phone.Run("tap 15");
-            _app.Phone.Run($"tap {ItemOf(picker, cp.Name)}");
+            NewPresetFor(name, cp);
 
             _app.Phone.Run("tap 24"); // Run report
             _app.Phone.WaitFor("[ReportsResultPage]");
@@ -346,10 +330,22 @@ namespace ControllerApp.Tests
         });
 
         /// <summary>The number of the screen's first element whose line holds the text.</summary>
-        private static int ItemOf(string screen, string text)
+        private static int ItemOf(string screen, string text) => AppFixture.ItemOf(screen, text);
+
+        /// <summary>
+        /// Reports, +: a new preset with this name, filtered to the controller (not saved yet).
+        /// </summary>
+        private void NewPresetFor(string name, ControlPoint cp)
         {
-            var line = screen.Split('\n').First(l => l.Contains(text) && l.TrimStart().StartsWith("["));
-            return int.Parse(line.TrimStart().Substring(1, line.TrimStart().IndexOf(']') - 1));
+            _app.Home();
+            _app.Phone.Run("menu");
+            _app.Phone.Run("tap 8");
+            _app.Phone.WaitFor("[ReportsPage]");
+            _app.Phone.Run("tap 1");
+            _app.Phone.WaitFor("[ReportSettingsPage]");
+            _app.Phone.Run($"type 4 {name}");
+            var picker = _app.Phone.Run("tap 15");
+            _app.Phone.Run($"tap {ItemOf(picker, cp.Name)}");
         }
 
         private static void WaitUntil(Func<bool> condition)

@@ -269,10 +269,6 @@ namespace ControllerApp.Tests
         /// <summary>
         /// The number of the first screen element whose line holds the text.
         /// </summary>
-        private static int N(string screen, string text)
-        {
-            var line = screen.Split('\n').Select(l => l.Trim()).First(l => l.StartsWith("[") && l.Contains(text));
-            return int.Parse(Regex.Match(line, @"^\[(\d+)\]").Groups[1].Value);
-        }
+        private static int N(string screen, string text) => AppFixture.ItemOf(screen, text);
     }
 }

@@ -407,10 +407,6 @@ namespace ControllerApp.Tests
         /// <summary>
         /// The number of the screen element whose line holds the text.
         /// </summary>
-        private static int Num(string screen, string text)
-        {
-            var line = screen.Split('\n').Select(l => l.Trim()).First(l => l.StartsWith("[") && l.Contains(text));
-            return int.Parse(Regex.Match(line, @"^\[(\d+)\]").Groups[1].Value);
-        }
+        private static int Num(string screen, string text) => AppFixture.ItemOf(screen, text);
     }
 }

@@ -268,13 +268,7 @@ namespace ControllerApp.Tests
 
         private string Tap(string text) => _app.Phone.Run("tap " + Find(text));
 
-        private int Find(string text)
-        {
-            var lines = _app.Phone.Screen().Split('\n');
-            var line = lines.FirstOrDefault(l => Regex.IsMatch(l, @"^\s*\[\d+\]") && l.Contains(text))
-                       ?? throw new InvalidOperationException($"'{text}' is not on the screen:\n" + string.Join("\n", lines));
-            return int.Parse(Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
-        }
+        private int Find(string text) => AppFixture.ItemOf(_app.Phone.Screen(), text);
 
         /// <summary>
         /// A one-message SMTP server on a loopback port: what the client sent, commands and data.
