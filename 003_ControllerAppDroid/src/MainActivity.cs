@@ -100,6 +100,7 @@ namespace ControllerApp.Droid
             Xamarin.Essentials.Platform.Init(this, savedInstanceState);
             CrossCurrentActivity.Current.Init(this, savedInstanceState);
             FFImageLoading.Forms.Platform.CachedImageRenderer.Init(true);
+            Renderers.FFImage_CachedImageRenderer.OverrideDefaultFastRenderer();
             ZXing.Net.Mobile.Forms.Android.Platform.Init();
             Acr.UserDialogs.UserDialogs.Init(() =>
             {

@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using AutoMapper;
 using ControllerApp.Entities;
 using ControllerApp.Interfaces.SqLite;
@@ -89,6 +91,14 @@ namespace ControllerApp.Tests
         {
             var (device, id) = AddController("J9 main door");
             using var _ = device;
+            _app.Run(async () =>
+            {
+                await using var context = _app.Resolve<IEvvirenDbContextFactory>().CreateEvvirenDbContext();
+                var cp = await context.ControlPoints.FindAsync(id);
+                (cp.AntiPassBackMode, cp.RevertedByteOrder) = (APBMode.Soft, true);   // as the Extended tab (J10) leaves them
+                await context.CommitAsync();
+            });
+            device.Update(s => (s.Settings.Antipassback, s.Settings.ReversedByteOrder) = (true, true));
             OpenController("J9 main door");
             Tap("tab: CpMainPage");
 
@@ -96,7 +106,7 @@ namespace ControllerApp.Tests
             Tap("row: Two Direction");
             Tap("toolbar: ic_action_ok");
             Tap("button: Momentary Mode");
-            Tap("row: Impulse mode");
+            Assert.Contains("entry: 0.5", Tap("row: Impulse mode"));   // the impulse default
             Tap("entry: ", "type", "2");
             Tap("toolbar: ic_action_ok");
             Tap("button: Lock");
@@ -109,9 +119,20 @@ namespace ControllerApp.Tests
             Assert.Contains("[toast] Data successfully changed", screen);
             var settings = device.State.Settings;
             Assert.Equal((1, 1, 2000, 7, true), (settings.WorkMode, settings.RelayMode, settings.RelayImpulseMs, settings.RelayDelaySeconds, settings.LockMode));
+            Assert.Equal((true, true), (settings.Antipassback, settings.ReversedByteOrder));
             var stored = Stored(id);
             Assert.Equal((WorkMode.TwoDirection, RelayMode.ImpulseMode, 2d, 7, false, "J9 side door"),
                 (stored.WorkModeCode, stored.RelayModeCode, stored.RelayImpulseTime, stored.RelayDelayTime, stored.LockMode, stored.Name));
+        }
+
+        [Fact]
+        public void TemporaryDirectMode_EnteredTwice_ResetsToTheSavedMode()
+        {
+            var cp = new ControlPointVm { ConnectionModeCode = ConnectionMode.Network };
+            cp.EnableTemporaryDirectMode();
+            cp.EnableTemporaryDirectMode();   // a failed save, then the next one
+            cp.ResetTemporaryDirect();
+            Assert.Equal(ConnectionMode.Network, cp.ConnectionModeCode);
         }
 
         [Fact]
@@ -154,6 +175,7 @@ namespace ControllerApp.Tests
             Tap("switch: off", "toggle");
             Tap("button: ...");
             _app.Phone.Run("answer 2");
+            Assert.Contains("[toast] " + ControllerApp.Resources.ValidationResource.WrongInterval, Tap("button: Set from phone"));   // interval 0
             Tap("entry: 0", "type", "6");
             Tap("button: Set from phone");
             var state = device.State;
@@ -202,27 +224,35 @@ namespace ControllerApp.Tests
             using var _ = device;
             var settings = _app.Resolve<IAppSettingsService>();
             var before = (settings.OnlineEventsSettings ?? new OnlineEventsSettings()).KeyUserEventsColor;
-            _app.Home();
-            _app.Phone.Run("menu");
-            _app.Phone.Run("tap 7");
-            _app.Phone.WaitFor("[OnlineEventsMonitorPage]");
-            _app.Phone.Run("tap 1");
-            _app.Phone.WaitFor("[OnlineEventsSettingsPage]");
+            _app.Run(() => Task.FromResult(settings.CurrentCulture = new CultureInfo("ru")));
+            try
+            {
+                _app.Home();
+                _app.Phone.Run("menu");
+                _app.Phone.Run("tap 7");
+                _app.Phone.WaitFor("[OnlineEventsMonitorPage]");
+                _app.Phone.Run("tap 1");
+                _app.Phone.WaitFor("[OnlineEventsSettingsPage]");
 
-            Tap("tap: Control point");
-            Tap("row: J28 monitor door");
-            Tap("picker:", "pick", "2");
-            Tap("switch: off", "toggle");
-            Assert.Contains("? colour picker", Tap("tap: System events"));
-            _app.Phone.Run("answer #112233");
-            Tap("tap: Key user events");
-            _app.Phone.Run("answer cancel");
-            Tap("Not Set");
+                Tap("tap: Control point");
+                Tap("row: J28 monitor door");
+                Tap("picker:", "pick", "0.5");
+                Tap("switch: off", "toggle");
+                Assert.Contains("? colour picker", Tap("tap: System events"));
+                _app.Phone.Run("answer #112233");
+                Tap("tap: Key user events");
+                _app.Phone.Run("answer cancel");
+                Tap("Not Set");
 
-            var saved = settings.OnlineEventsSettings;
-            Assert.Equal((id, 2d, true), (saved.FirstControlPointId, saved.PhotoDelay, saved.PhotoPreviewEnabled));
-            Assert.Equal(Xamarin.Forms.Color.FromHex("#112233"), saved.SystemEventsColor);
-            Assert.Equal(before, saved.KeyUserEventsColor);
+                var saved = settings.OnlineEventsSettings;
+                Assert.Equal((id, 0.5, true), (saved.FirstControlPointId, saved.PhotoDelay, saved.PhotoPreviewEnabled));
+                Assert.Equal(Xamarin.Forms.Color.FromHex("#112233"), saved.SystemEventsColor);
+                Assert.Equal(before, saved.KeyUserEventsColor);
+            }
+            finally
+            {
+                _app.Run(() => Task.FromResult(settings.CurrentCulture = new CultureInfo("en")));
+            }
         }
 
         [Fact]

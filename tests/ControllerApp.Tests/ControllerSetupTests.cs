@@ -247,6 +247,8 @@ namespace ControllerApp.Tests
             _app.Phone.WaitFor("[CpNetworkPage]");
             var vm = _app.Phone.Invoke(() => (CpNetworkPageViewModel)((TabbedPage)((NavigationPage)((FlyoutPage)Application.Current.MainPage).Detail).CurrentPage).CurrentPage.BindingContext);
 
+            _app.Phone.Invoke(() => { vm.IpAddress = "127.0.0"; vm.SubmitCommand.Execute(); });
+            _app.Phone.WaitFor(ValidationResource.IPAddressValidationMsg);
             _app.Phone.Invoke(() => { vm.IpAddress = taken; vm.SubmitCommand.Execute(); });
             _app.Phone.WaitFor(AppResource.IP_already_exist);
             _app.Phone.Invoke(() => { vm.IpAddress = fresh; vm.SubmitCommand.Execute(); });

@@ -12,6 +12,7 @@ using ControllerApp.Interfaces.Limits;
 using ControllerApp.Interfaces.SqLite;
 using ControllerApp.Interfaces.Storage;
 using ControllerApp.Models;
+using ControllerApp.Models.Controller;
 using Microsoft.EntityFrameworkCore;
 using Prism.Navigation;
 using Xamarin.Forms.Internals;
@@ -280,6 +281,18 @@ namespace ControllerApp.Tests
 
             _app.Phone.Run($"tap {ItemOf(results, user.Name)}");
             Assert.Contains($"label: {user.Name}", _app.Phone.WaitFor("[KeyUserInfoPage]"));
+
+            // a department filter that matches nobody lists no event
+            var reports = _app.Resolve<IReportsService>();
+            foreach (var type in new[] { EventType.User, EventType.All })
+                Assert.Empty(_app.Run(() => reports.GetReportsBySettings(new ReportSettings
+                {
+                    ControlPointId = cp.Id, DepartmentId = -1, FromDate = DateTime.Now, ToDate = DateTime.Now, EventType = type
+                })));
+            // a granted ViKey exit reads and shows as a granted exit
+            var colour = new ControllerApp.Converters.Reports.ReportEventToColorConverter();
+            Assert.Equal(ControllerApp.Resources.AppResource.ViKey_exit_Granted, ControllerEventType.VikeyExitGranted.GetEventText());
+            Assert.Equal(colour.Convert(ControllerEventType.CardExitGranted, null, null, null), colour.Convert(ControllerEventType.VikeyExitGranted, null, null, null));
         }
 
         [Fact]

@@ -175,13 +175,34 @@ namespace ControllerApp.Tests
                 Assert.Contains($"tap: CpB{tag} | Not Set", screen);
                 Assert.Equal(new[] { "CpA" + tag }, Query(db => db.Bindings.Where(b => b.KeyUserAccessRightsId == rightId && b.ControlPoint.Name.EndsWith(tag))
                     .Select(b => b.ControlPoint.Name).ToArray()));
+
+                // every schedule slot of CpB in use: the alert, and no binding
+                using (var db = Db())
+                {
+                    var full = new KeyUserAccessRights { Name = "Full" + tag };
+                    var cpB = db.ControlPoints.Single(c => c.Name == "CpB" + tag);
+                    var allDay = db.KeyAccessSchedules.First(s => s.Name == "24/7");
+                    db.Bindings.AddRange(Enumerable.Range(1, 255).Select(i => new KeyAccessBindControlPoint
+                    {
+                        ControlPoint = cpB, KeyUserAccessRights = full, ControlPointInternalId = i, KeyAccessSchedule = allDay
+                    }));
+                    db.SaveChanges();
+                }
+                Do($"tap {N(screen, "tap: CpB" + tag)}");
+                Do($"tap {N(_app.Phone.WaitFor("[SchedulersPage]"), "tap: 24/7")}");
+                Do("tap 1");
+                _app.Phone.WaitFor("? alert");
+                Do("answer Cancel");
+                _app.Phone.WaitFor("[KeyUserRightsPage]");
+                Assert.Equal(new[] { "CpA" + tag }, Query(db => db.Bindings.Where(b => b.KeyUserAccessRightsId == rightId && b.ControlPoint.Name.EndsWith(tag))
+                    .Select(b => b.ControlPoint.Name).ToArray()));
             }
             finally
             {
                 using var db = Db();
-                db.Bindings.RemoveRange(db.Bindings.Where(b => b.KeyUserAccessRightsId == rightId));
+                db.Bindings.RemoveRange(db.Bindings.Where(b => b.KeyUserAccessRights.Name.EndsWith(tag)));
                 db.ControlPoints.RemoveRange(db.ControlPoints.Where(c => c.Name.EndsWith(tag)));
-                db.KeyUsersAccessRights.Remove(db.KeyUsersAccessRights.Find(rightId));
+                db.KeyUsersAccessRights.RemoveRange(db.KeyUsersAccessRights.Where(r => r.Name.EndsWith(tag)));
                 db.SaveChanges();
             }
         }

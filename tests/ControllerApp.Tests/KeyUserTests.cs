@@ -218,7 +218,8 @@ namespace ControllerApp.Tests
                 var remoteId = 9000 + new Random().Next(900);
                 using (var db = Db())
                 {
-                    db.KeyUsers.Add(new KeyUser { Name = "Del" + tag, RemoteId = remoteId, KeyUserAccessRightsId = rightId, Keys = new List<UserKey> { Card(KeyNumber.Key1, 333333) } });
+                    // Edited after the last sync: still on the controller.
+                    db.KeyUsers.Add(new KeyUser { Name = "Del" + tag, RemoteId = remoteId, KeyUserAccessRightsId = rightId, LastSavedOffline = true, Keys = new List<UserKey> { Card(KeyNumber.Key1, 333333) } });
                     db.SaveChanges();
                 }
                 _app.Device.Update(s => s.Users.Add(new ControllerDevice.UserRecord { Id = remoteId, Active = true, Key1 = "00051615" + "0000" }));
@@ -247,9 +248,11 @@ namespace ControllerApp.Tests
             {
                 using (var db = Db())
                 {
+                    var old = new Department { Name = "Old" + tag };
+                    db.Departments.Add(new Department { Name = "New" + tag });
                     db.KeyUsers.AddRange(
-                        new KeyUser { Name = "Gus" + tag, RemoteId = 8801, KeyUserAccessRightsId = rightId, Keys = new List<UserKey> { Card(KeyNumber.Key1, 444444) } },
-                        new KeyUser { Name = "Gil" + tag, RemoteId = 8802, KeyUserAccessRightsId = rightId, Keys = new List<UserKey> { Card(KeyNumber.Key1, 555555) } },
+                        new KeyUser { Name = "Gus" + tag, RemoteId = 8801, KeyUserAccessRightsId = rightId, Department = old, Keys = new List<UserKey> { Card(KeyNumber.Key1, 444444) } },
+                        new KeyUser { Name = "Gil" + tag, RemoteId = 8802, KeyUserAccessRightsId = rightId, Department = old, Keys = new List<UserKey> { Card(KeyNumber.Key1, 555555) } },
                         new KeyUser { Name = "Gone" + tag });
                     db.SaveChanges();
                 }
@@ -261,6 +264,9 @@ namespace ControllerApp.Tests
                 _app.Phone.WaitFor("answer: OK");
                 Do("answer OK");
                 Until(db => db.KeyUsers.Any(u => u.Name == "Gone" + tag) ? null : "gone");
+                screen = _app.Phone.Screen();
+                Assert.DoesNotContain("tap: Gone" + tag, Do($"type {Num(screen, "search:")} Gone" + tag));   // a new search does not bring it back
+                Do($"type {Num(screen, "search:")} " + tag);
 
                 Group(Do("tap 1"), tag, "ic_block");
                 Until(db => db.KeyUsers.Count(u => u.Name.EndsWith(tag) && !u.IsActive) == 2 ? "blocked" : null);
@@ -272,13 +278,17 @@ namespace ControllerApp.Tests
                 Do($"tap {Num(screen, "Antipassback")}");
                 Do($"tap {Num(_app.Phone.WaitFor("[PickerSelectionPage]"), "row: On")}");
                 screen = _app.Phone.WaitFor("Antipassback | On");
+                Do($"tap {Num(screen, "Department")}");
+                Do($"tap {Num(_app.Phone.WaitFor("[PickerSelectionPage]"), "row: New" + tag)}");
+                screen = _app.Phone.WaitFor("New" + tag);
                 Do($"toggle {Num(screen, "switch:")}");
                 Do("tap 1");
                 _app.Phone.WaitFor("Synchronize users?");
                 Do("answer OK");
                 AnswerUnavailableControllers();
 
-                var users = Until(db => db.KeyUsers.Where(u => u.Name.EndsWith(tag) && u.Antipassback && !u.LastSavedOffline).ToList() is { Count: 2 } l ? l : null);
+                var users = Until(db => db.KeyUsers.Include(u => u.Department).Where(u => u.Name.EndsWith(tag) && u.Antipassback && !u.LastSavedOffline).ToList() is { Count: 2 } l ? l : null);
+                Assert.All(users, u => Assert.Equal("New" + tag, u.Department.Name));
                 Assert.All(users, u => Assert.Equal(DateTime.Today.AddYears(1), u.DateEnd));
                 Assert.All(_app.Device.State.Users.Where(u => u.Id == 8801 || u.Id == 8802), u => Assert.True(u.Antipassback && u.Expiry > 0));
                 Assert.Equal(2, _app.Device.State.Users.Count(u => u.Id == 8801 || u.Id == 8802));

@@ -7,7 +7,9 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using ControllerApp.Constants;
 using ControllerApp.Entities;
+using ControllerApp.Extensions;
 using ControllerApp.Interfaces;
 using ControllerApp.Interfaces.Controller;
 using ControllerApp.Interfaces.SqLite;
@@ -146,6 +148,18 @@ namespace ControllerApp.Tests
 
             var template = Notice("[launcher]", () => Tap("Download template"));
             Assert.Contains(".xls", template);
+
+            // Overwrite on a key conflict moves the card to the imported user
+            WriteFile(name + "b.csv", File.ReadAllText(Path.Combine(_app.DataDir, name + ".csv")).Replace(name, name + "b"));
+            Import(Path.Combine(_app.DataDir, name + "b.csv"));
+            _app.Phone.WaitFor($"{card}");
+            Tap("button: Overwrite");
+            _app.Phone.WaitFor("[DatabaseMaintainPage]");
+            Assert.Empty((await FindUser(name)).Keys);
+            Assert.Equal(card, (await FindUser(name + "b")).Keys.Single().Key.GetCardNumber());
+            // the template's example user imports with its three keys
+            Import(new Uri(Regex.Match(template, @"open: (\S+\.xlsx)").Groups[1].Value).LocalPath);
+            Assert.Contains((await FindUser("John")).Keys, k => k.Type == UserKeyType.Pincode && k.Representation == "44455");
         }
 
         [Fact]
@@ -202,7 +216,9 @@ namespace ControllerApp.Tests
 
             var radio = new ControllerApp.Controls.RadioButton.RadioButton { Text = "j40 radio", Checked = true };
             var picker = new ControllerApp.Controls.ColorPickerView { Color = Color.Red };
-            var page = new ContentPage { Content = new StackLayout { Children = { radio, picker } } };
+            var check = new ControllerApp.Controls.NativeCheckbox();
+            var image = new FFImageLoading.Forms.CachedImage();
+            var page = new ContentPage { Content = new StackLayout { Children = { radio, picker, check, image } } };
             _app.Run(() => ((FlyoutPage)Application.Current.MainPage).Detail.Navigation.PushAsync(page));
             _app.Phone.Invoke(() =>
             {
@@ -211,6 +227,8 @@ namespace ControllerApp.Tests
                 Assert.True(radioRenderer.Control.Checked);
                 var pickerRenderer = Assert.IsType<ControllerApp.Droid.Renderers.ColorPickerViewRenderer>(Xamarin.Forms.Platform.Android.Platform.GetRenderer(picker));
                 Assert.NotNull(pickerRenderer.Control);
+                Assert.IsType<ControllerApp.Droid.Renderers.CheckboxRenderer>(Xamarin.Forms.Platform.Android.Platform.GetRenderer(check));
+                Assert.IsType<ControllerApp.Droid.Renderers.FFImage_CachedImageRenderer>(Xamarin.Forms.Platform.Android.Platform.GetRenderer(image));
             });
             _app.Home();
         }

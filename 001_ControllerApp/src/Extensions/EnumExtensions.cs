@@ -143,9 +143,8 @@ namespace ControllerApp.Extensions
 
 
         /// <summary>
-        /// Several codes share or borrow texts. VikeyExitGranted shows the UserBlocked text, and
-        /// UnknownKeyId shows the generic AccessDenied text. Codes not listed show Unknown rather
-        /// than an empty string.
+        /// Several codes share or borrow texts: UnknownKeyId shows the generic AccessDenied text.
+        /// Codes not listed show Unknown rather than an empty string.
         /// </summary>
         public static string GetEventText(this ControllerEventType eventValue)
         {
@@ -154,7 +153,7 @@ namespace ControllerApp.Extensions
                 ControllerEventType.CardEntryGranted => AppResource.Card_entry_Granted,
                 ControllerEventType.ViKeyEntryGranted => AppResource.ViKey_entry_Granted,
                 ControllerEventType.CardExitGranted => AppResource.Card_exit_Granted,
-                ControllerEventType.VikeyExitGranted => AppResource.UserBlocked,
+                ControllerEventType.VikeyExitGranted => AppResource.ViKey_exit_Granted,
                 ControllerEventType.UserRightExpired => AppResource.User_right_expired,
                 ControllerEventType.DeniedBySchedule => AppResource.Denied_by_schedule,
                 ControllerEventType.UnknownKeyId => AppResource.AccessDenied,

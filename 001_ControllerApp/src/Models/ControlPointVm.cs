@@ -76,8 +76,8 @@ namespace ControllerApp.Models
 		public void EnableTemporaryDirectMode()
 		{
 			// Keeps the mode in use before switching, so ResetTemporaryDirect can restore it. A
-			// second call before a reset overwrites it with Standalone.
-			_originalConnectionModel = ConnectionModeCode;
+			// second call before a reset keeps the first one's.
+			_originalConnectionModel ??= ConnectionModeCode;
 			ConnectionModeCode = ConnectionMode.Standalone;
 		}
 

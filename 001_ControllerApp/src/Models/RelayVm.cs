@@ -66,10 +66,10 @@ namespace ControllerApp.Models
             RaisePropertyChanged(nameof(EntryText));
             RaisePropertyChanged(nameof(IsEntryVisible));
 
-            // Runs from the base constructor before the default above and sets 3. The impulse
-            // default 0.5 then never applies, since Time is no longer empty.
+            // Runs from the base constructor before the default above and sets the mode's default.
             if (string.IsNullOrEmpty(Time))
-                Time = 3.ToString();
+                Time = (Code == RelayMode.ImpulseMode) ? 0.5.ToString(CultureInfo.CurrentCulture) :
+                    3.ToString();
         }
 
         private string _time;

@@ -165,9 +165,7 @@ namespace ControllerApp.Services
                         case EventType.User:
                             items = items.Where(x => x.EventSource > 0).ToList();
 
-                            // If the user filter matched nobody, users is empty, the match is
-                            // skipped, and every user event is returned instead of none.
-                            if (users != null && users.Any())
+                            if (users != null && usersFiltered)
                             {
                                 items = items.Where(x => users.Select(d => d.RemoteId).Contains(x.EventSource)).ToList();
                             }
@@ -175,7 +173,7 @@ namespace ControllerApp.Services
                         case EventType.All:
                             // With All, users are narrowed only when a user or department was
                             // requested; otherwise system and user events both pass.
-                            if (users != null && users.Any() && (settings.KeyUserId != null || settings.DepartmentId != null))
+                            if (users != null && usersFiltered)
                             {
                                 items = items.Where(x => users.Select(d => d.RemoteId).Contains(x.EventSource)).ToList();
                             }

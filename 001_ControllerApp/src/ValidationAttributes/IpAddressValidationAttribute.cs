@@ -21,9 +21,10 @@ namespace ControllerApp.ValidationAttributes
         /// attribute is applied to.
         /// </summary>
         public IpAddressValidationAttribute(string errorMessage = null, [CallerMemberName] string paramName = "")
+            : base(() => string.Format(ValidationResource.NotValidIp, paramName))
         {
             _defaultErrorMessage = ValidationResource.NotValidIp;
-            ErrorMessage = errorMessage ?? string.Format(_defaultErrorMessage, paramName);
+            if (errorMessage != null) ErrorMessage = errorMessage;
         }
 
         #endregion

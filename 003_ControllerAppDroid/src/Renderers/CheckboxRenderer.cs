@@ -13,6 +13,7 @@ using Xamarin.Forms.Platform.Android.AppCompat;
 
 using ColorExtensions = Xamarin.Forms.Platform.Android.ColorExtensions;
 
+[assembly: ExportRenderer(typeof(NativeCheckbox), typeof(ControllerApp.Droid.Renderers.CheckboxRenderer))]
 namespace ControllerApp.Droid.Renderers
 {
     /// <summary>

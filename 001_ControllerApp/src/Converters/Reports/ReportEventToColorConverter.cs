@@ -25,7 +25,7 @@ namespace ControllerApp.Converters.Reports
                     case ControllerEventType.CardExitGranted:
                         return Color.FromHex("#4CAF50");
                     case ControllerEventType.VikeyExitGranted:
-                        return Color.FromHex("#f44336");
+                        return Color.FromHex("#4CAF50");
                     case ControllerEventType.UserRightExpired:
                         return Color.FromHex("#E91E63");
                     case ControllerEventType.DeniedBySchedule:

@@ -234,8 +234,7 @@ namespace ControllerApp.ViewModels.AccessRight
                             };
 
                             // Looks for a free internal id among 256 slots, starting at 1. When
-                            // every slot is used, an alert is shown, but the binding is still
-                            // added below with ControlPointInternalId left at its default value.
+                            // every slot is used, an alert is shown and the binding is not added.
                             var id = TcpHelper.GetFreeId(controlPointIds, 256, 1);
                             if (id != null)
                             {
@@ -247,6 +246,7 @@ namespace ControllerApp.ViewModels.AccessRight
                                                                        + " " + AppResource.Error,
                                     ErrorResource.TimeScheduleControllerCountError,
                                     AppResource.Cancel);
+                                continue;
                             }
                         }
 

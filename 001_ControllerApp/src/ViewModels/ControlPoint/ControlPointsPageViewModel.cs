@@ -64,10 +64,8 @@ namespace ControllerApp.ViewModels.ControlPoint
             _limitsProvider = limitsProvider;
             _contextFactory = contextFactory;
             _wifiService = wifiService;
-            // The location name decides the match when a location is set. The controller name is
-            // only checked when Location is null, so a controller named "Gate" at location "Lobby"
-            // does not match "Gate".
-            SearchFilter = x => x.Location?.Name.Contains(SearchText, StringComparison.OrdinalIgnoreCase) ?? x.Name.Contains(SearchText, StringComparison.OrdinalIgnoreCase);
+            // A controller matches by its own name or by its location's name.
+            SearchFilter = x => x.Location?.Name.Contains(SearchText, StringComparison.OrdinalIgnoreCase) == true || x.Name.Contains(SearchText, StringComparison.OrdinalIgnoreCase);
 
             _eventAggregator.GetEvent<ControlPointUpdated>()
                 .Subscribe(ControlPointsUpdated);

@@ -218,11 +218,11 @@ namespace ControllerApp.ViewModels.ControlPoint
                 // also covers the early returns.
                 ShowLoader();
                 // If the text does not parse, interval stays 0. That is only rejected when NTP is
-                // on; with NTP off the time is still sent with an interval of 0. Values up to 24,
-                // negatives included, pass this check.
+                // on; with NTP off the time is still sent with an interval of 0. With NTP on the
+                // interval is 1 to 24.
                 if (int.TryParse(NtpInterval, out var interval))
                 {
-                    if (interval > 24)
+                    if (interval > 24 || IsNtp && interval < 1)
                     {
                         UserDialogs.ShowErrorToast(ValidationResource.WrongInterval);
                         return;

@@ -289,7 +289,9 @@ namespace ControllerApp.ViewModels.ControlPoint {
                         Color = ControlPoint.Color,
                         LedForm = ControlPoint.LedForm,
                         ColorLevel = (int)ControlPoint.ColorLevel,
-                        SecurityMode = SettingsService.CardProtection
+                        SecurityMode = SettingsService.CardProtection,
+                        Antipassback = ControlPoint.AntiPassBackMode != APBMode.None,
+                        RevertedByteOrder = ControlPoint.RevertedByteOrder
                     };
 
                     // The ping runs before the send. A ControllerException from either one skips

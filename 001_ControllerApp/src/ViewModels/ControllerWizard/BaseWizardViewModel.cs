@@ -281,10 +281,7 @@ namespace ControllerApp.ViewModels.ControllerWizard
                         // The stored flag is the inverse of the controller's LockMode bit, so a
                         // round trip must negate it again when writing back.
                         ControlPoint.LockMode = !result.ControllerSettings.LockMode ;
-                        // Only the seconds component of the span is kept, so a raw value of 75
-                        // yields 15 rather than 75; the value read back is the remainder within a
-                        // minute.
-                        ControlPoint.RelayDelayTime = TimeSpan.FromSeconds(result.ControllerSettings.RelayDelayTime).Seconds;
+                        ControlPoint.RelayDelayTime = result.ControllerSettings.RelayDelayTime;
                         // The controller reports the impulse time in milliseconds and the view
                         // model keeps seconds, e.g. 1500 becomes 1.5.
                         ControlPoint.RelayImpulseTime = TimeSpan

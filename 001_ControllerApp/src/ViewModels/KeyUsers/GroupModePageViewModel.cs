@@ -280,6 +280,7 @@ namespace ControllerApp.ViewModels.KeyUsers
                             // needs uploading.
                             user.LastSavedOffline = user.DbEntity.LastSavedOffline = true;
 
+                            user.DbEntity.ClearNavigationProperties();
                             context.KeyUsers.Update(user.DbEntity);
                         }
 

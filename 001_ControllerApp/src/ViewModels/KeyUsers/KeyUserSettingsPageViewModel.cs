@@ -589,14 +589,10 @@ namespace ControllerApp.ViewModels.KeyUsers
             if (await _userKeyService.Delete(key.Id))
             {
                 key.ClearKey();
-                // For a user already synced, removing the last key also removes the user from the
-                // controller. Users still flagged offline-saved are left to the next sync.
-                if (!_keyUser.LastSavedOffline)
+                // Removing the last key also removes the user from the controller.
+                if (Keys.All(x => !x.IsNotEmpty))
                 {
-                    if (Keys.All(x => !x.IsNotEmpty))
-                    {
-                        await _syncService.DeleteUser(_keyUser);
-                    }
+                    await _syncService.DeleteUser(_keyUser);
                 }
                 // The user's key list is rebuilt without this slot number, so later checks and
                 // subscribers see the slot as empty.

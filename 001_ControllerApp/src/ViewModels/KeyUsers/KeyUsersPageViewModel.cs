@@ -252,13 +252,10 @@ namespace ControllerApp.ViewModels.KeyUsers
                                 }
                             }
 
-                            // The controller is only asked to delete the user when the record was
-                            // not last saved offline and the user holds at least one key.
-                            if (!model.LastSavedOffline)
-                            {
-                                if (model.Keys?.Any() == true)
-                                    await _syncService.DeleteUser(model);
-                            }
+                            // The controller is only asked to delete the user when the user holds
+                            // at least one key.
+                            if (model.Keys?.Any() == true)
+                                await _syncService.DeleteUser(model);
 
                             // ViKeys are deleted before the database row, so a failure here leaves
                             // the user in the database and in the list.
@@ -561,10 +558,11 @@ namespace ControllerApp.ViewModels.KeyUsers
                             _viKeyService, context, _userDialogs))
                         {
                             // Items are taken out of the list only when the helper reports
-                            // success. InitialData is not changed here.
+                            // success.
                             foreach (var itemToRemove in itemsToRemove)
                             {
                                 Items.Remove(itemToRemove);
+                                InitialData.Remove(itemToRemove);
                             }
                         }
 

@@ -247,9 +247,9 @@ namespace ControllerApp.ViewModels.Monitor
                 _eventsSettings.SystemEventsColor = SystemColor;
                 _eventsSettings.KeyUserEventsColor = KeyUserColor;
                 // Text that does not parse as a number is stored as null rather than raising an
-                // error.
-                _eventsSettings.PhotoDelay = double.TryParse(PhotoDelay, out _)
-                    ? double.Parse(PhotoDelay)
+                // error. The picker's items are invariant, as the delay is shown.
+                _eventsSettings.PhotoDelay = double.TryParse(PhotoDelay, NumberStyles.Float, CultureInfo.InvariantCulture, out _)
+                    ? double.Parse(PhotoDelay, CultureInfo.InvariantCulture)
                     : (double?) null;
                 // An empty slot is saved as a null id, meaning no checkpoint is watched there.
                 _eventsSettings.FirstControlPointId = FirstCp?.Id;

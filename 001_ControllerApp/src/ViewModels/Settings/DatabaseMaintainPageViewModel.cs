@@ -387,7 +387,7 @@ namespace ControllerApp.ViewModels.Settings
                             AccessRightsName = "MyAccessRight that exist in app",
                             Email = "email@email.example",
                             Phone = "1234567",
-                            Key1 = "Pincode;;44455",
+                            Key1 = "Pincode;44455",
                             Key2 = "Rfid;3508450515",
                             Key3 = "Rfid;3520810515"
                         }
@@ -561,7 +561,7 @@ namespace ControllerApp.ViewModels.Settings
 
         /// <summary>
         /// A card that is not yet assigned is attached straight away. For one that is, Skip drops
-        /// it, Overwrite reuses the stored key's Id, and Cancel aborts the import.
+        /// it, Overwrite replaces the stored key with this one, and Cancel aborts the import.
         /// </summary>
         private async Task HandleKey(KeyUser keyUser, UserKey key, IDataContext context)
         {
@@ -585,8 +585,8 @@ namespace ControllerApp.ViewModels.Settings
                 case ImportConflictResult.Skip:
                     break;
                 case ImportConflictResult.Overwrite:
-                    // Overwrite only sets the Id and does not attach the key to keyUser here.
-                    key.Id = (await context.UserKeys.FirstAsync(d => d.Key == key.Key)).Id;
+                    context.UserKeys.Remove(await context.UserKeys.FirstAsync(d => d.Key == key.Key));
+                    keyUser.Keys.Add(key);
                     break;
             }
         }
@@ -620,8 +620,8 @@ namespace ControllerApp.ViewModels.Settings
         /// <summary>
         /// Returns null, so the key slot is left out, when the cell is empty, has no ';', does not
         /// split into exactly two parts, or has a second part that is not a uint. For example
-        /// "Rfid;3508450515" gives an Rfid key, but the template's "Pincode;;44455" splits into
-        /// three parts and is dropped.
+        /// "Rfid;3508450515" gives an Rfid key, but "Pincode;;44455" splits into three parts and
+        /// is dropped.
         /// </summary>
         private UserKey ParseKey(string key, KeyNumber number)
         {
