@@ -151,7 +151,7 @@ namespace ControllerApp.Tests
         public async Task J5_Wizard_QrScan_NetworkMode_ConfiguresTheDevice_AndSavesTheController()
         {
             using var device = StartDevice(out var ip);
-            device.Update(s => { s.Settings.Red = 1; s.Settings.Green = 2; s.Settings.Blue = 3; s.ClockOffsetSeconds = 100000; });
+            device.Update(s => { s.Settings.Red = 1; s.Settings.Green = 2; s.Settings.Blue = 3; s.Settings.RelayDelaySeconds = 75; s.ClockOffsetSeconds = 100000; });
             var name = "Hall" + Rnd.Next(100000);
             string screen;
             using (Gateway(ip))
@@ -188,7 +188,7 @@ namespace ControllerApp.Tests
             Assert.Equal(("HomeNet", "secret123", ip, 2777), (state.StationSsid, state.StationPassword, state.Network.Ip, state.Network.Port));
             await using var context = _app.Resolve<IEvvirenDbContextFactory>().CreateEvvirenDbContext();
             var saved = await context.ControlPoints.SingleAsync(c => c.Name == name);
-            Assert.Equal((ip, state.ApPassword), (saved.IpAddress, saved.ApPassword));
+            Assert.Equal((ip, state.ApPassword, 75), (saved.IpAddress, saved.ApPassword, saved.RelayDelayTime));
             Tap("button: Finish");
             Remove(name);
         }
@@ -197,7 +197,13 @@ namespace ControllerApp.Tests
         public void J6_List_SearchFindsTheController_RefreshPingsIt_AndATapOpensItsTabs()
         {
             var (device, name) = AddController("List");
-            OpenList(name);
+            _app.Run(async () =>
+            {
+                await using var context = _app.Resolve<IEvvirenDbContextFactory>().CreateEvvirenDbContext();
+                (await context.ControlPoints.SingleAsync(c => c.Name == name)).Location = new Entities.Location { Name = "Lobby" + Rnd.Next(100000) };
+                await context.CommitAsync();
+            });
+            OpenList(name);   // found by its own name, though it has a location
             ControlPointVm Row() => ListVm().Items.Single(c => c.Name == name);
             Until(() => Row().ConnectionState == ConnectionState.Network, "online after the ping");
 
