@@ -1,4 +1,4 @@
-// Stand-in for Android (the phone's screen): reads what Xamarin.Forms has on top and lists it as numbered lines, each with what a touch on it does.
+// Stand-in for Android (the phone's screen): reads what Xamarin.Forms has on top and lists it as numbered lines, each with what a touch on it does (images as plain lines with their file names).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -128,6 +128,10 @@ namespace AndroidHost
                 case SearchBar sb: Input("search", sb, depth, () => ((ISearchBarController)sb).OnSearchButtonPressed()); return true;
                 case Button b: Add("button", Named(b.Text, b.ImageSource), b, depth, () => Press(b)); return true;
                 case ImageButton ib: Add("image button", Named(null, ib.Source), ib, depth, () => Press(ib)); return true;
+                // A plain image (a CachedImage too) takes no gesture: a line with its file name, unnumbered, in rows too.
+                case Image im when !HasTap(im):
+                    if (Named(null, im.Source) is { Length: > 0 } file) Line($"{new string(' ', depth * 2)}image: {file}");
+                    return true;
                 case Switch sw: Add("switch", sw.IsToggled ? "on" : "off", sw, depth).Toggle = () => sw.IsToggled = !sw.IsToggled; return true;
                 case CheckBox cb: Add("checkbox", cb.IsChecked ? "on" : "off", cb, depth).Toggle = () => cb.IsChecked = !cb.IsChecked; return true;
                 case RadioButton rb:

@@ -1,4 +1,4 @@
-// Stand-in for the access controller hardware (not served here): a TCP server on 127.0.0.1 that answers the app's 48-byte frames from its JSON state.
+// Stand-in for the access controller hardware (not served here): a TCP server on a loopback address (127.0.0.1 by default) that answers the app's 48-byte frames from its JSON state.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -789,7 +789,10 @@ namespace ControllerDevice
             }
         }
 
-        /// <summary>ECHO/LOGIN data: [0] cloud, [1] static IP, [2..5] the address this connection reached, [6..9] mask, [10..13] gateway.</summary>
+        /// <summary>
+        /// ECHO/LOGIN data: [0] cloud, [1] static IP, [2..5] the station address: the one this connection reached,
+        /// or 0.0.0.0 while station credentials are set that join none of the visible networks; [6..9] mask, [10..13] gateway.
+        /// </summary>
         byte[] SystemInfo(Connection c)
         {
             var d = new byte[32];
@@ -798,7 +801,8 @@ namespace ControllerDevice
                 var n = _state.Network;
                 d[0] = (byte)(n.Cloud ? 1 : 0);
                 d[1] = (byte)(NetworkBlock.Ip4(n.Ip).Any(b => b != 0) ? 1 : 0);
-                ((IPEndPoint)c.Client.Client.LocalEndPoint).Address.MapToIPv4().GetAddressBytes().CopyTo(d, 2);
+                if (string.IsNullOrEmpty(_state.StationSsid) || _state.VisibleNetworks.Any(w => w.Ssid == _state.StationSsid && (string.IsNullOrEmpty(w.Password) || w.Password == _state.StationPassword)))
+                    ((IPEndPoint)c.Client.Client.LocalEndPoint).Address.MapToIPv4().GetAddressBytes().CopyTo(d, 2);
                 NetworkBlock.Ip4(n.Mask).CopyTo(d, 6);
                 NetworkBlock.Ip4(n.Gate).CopyTo(d, 10);
             }

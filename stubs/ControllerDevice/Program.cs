@@ -8,7 +8,7 @@ namespace ControllerDevice
 {
     public static class Program
     {
-        const string Usage = "usage: ControllerDevice [--port 2777] [--serial 100001] [--state FILE] [--password AP_PASSWORD]";
+        const string Usage = "usage: ControllerDevice [--address 127.0.0.1] [--port 2777] [--serial 100001] [--state FILE] [--password AP_PASSWORD]";
 
         public static int Main(string[] args)
         {
@@ -18,6 +18,7 @@ namespace ControllerDevice
                 var value = i + 1 < args.Length ? args[i + 1] : null;
                 switch (args[i])
                 {
+                    case "--address" when value != null: options.Address = value; i++; break;
                     case "--port" when value != null: options.Port = int.Parse(value, CultureInfo.InvariantCulture); i++; break;
                     case "--serial" when value != null: options.SerialNumber = uint.Parse(value, CultureInfo.InvariantCulture); i++; break;
                     case "--state" when value != null: options.StateFile = value; i++; break;

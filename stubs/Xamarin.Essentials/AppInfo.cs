@@ -1,25 +1,20 @@
-// Stand-in for Xamarin.Essentials (not served here): AppInfo read from the entry assembly's version.
+// Stand-in for Xamarin.Essentials (not served here): AppInfo read from the app's AndroidManifest.xml, which the host carries beside itself as a phone has it in the app's package.
 using System;
-using System.Reflection;
+using System.IO;
+using System.Xml.Linq;
 
 namespace Xamarin.Essentials
 {
     public static class AppInfo
     {
-        // Major.Minor.Build of the entry assembly (the phone's versionName).
-        public static string VersionString
-        {
-            get
-            {
-                var v = EntryVersion;
-                return $"{v.Major}.{v.Minor}.{Math.Max(v.Build, 0)}";
-            }
-        }
+        private static readonly XNamespace Android = "http://schemas.android.com/apk/res/android";
 
-        // The revision part (the phone's versionCode).
-        public static string BuildString => Math.Max(EntryVersion.Revision, 0).ToString();
+        // The manifest's versionName.
+        public static string VersionString => (string)Manifest.Attribute(Android + "versionName");
 
-        private static Version EntryVersion =>
-            (Assembly.GetEntryAssembly() ?? typeof(AppInfo).Assembly).GetName().Version ?? new Version(1, 0);
+        // The manifest's versionCode.
+        public static string BuildString => (string)Manifest.Attribute(Android + "versionCode");
+
+        private static XElement Manifest => XElement.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"));
     }
 }

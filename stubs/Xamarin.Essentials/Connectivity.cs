@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials (not served here): Connectivity read from this machine's network interfaces (System.Net.NetworkInformation).
+// Stand-in for Xamarin.Essentials (not served here): Connectivity read from this machine's network interfaces (System.Net.NetworkInformation) and the phone's Wi-Fi radio.
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.NetworkInformation;
@@ -35,13 +35,17 @@ namespace Xamarin.Essentials
             }
         }
 
-        // One profile per kind of non-loopback interface that is up.
+        // One profile per kind of non-loopback interface that is up, and WiFi while the phone's Wi-Fi radio is joined to a network.
         public static IEnumerable<ConnectionProfile> ConnectionProfiles =>
             UpInterfaces()
                 .Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
                 .Select(n => ToProfile(n.NetworkInterfaceType))
+                .Concat(WifiJoined ? new[] { ConnectionProfile.WiFi } : new ConnectionProfile[0])
                 .Distinct()
                 .ToList();
+
+        private static bool WifiJoined =>
+            (Platform.CurrentActivity?.GetSystemService(Android.Content.Context.WifiService) as Android.Net.Wifi.WifiManager)?.ConnectionInfo.SupplicantState == Android.Net.Wifi.SupplicantState.Completed;
 
         private static IEnumerable<NetworkInterface> UpInterfaces() =>
             NetworkInterface.GetAllNetworkInterfaces().Where(n => n.OperationalStatus == OperationalStatus.Up);

@@ -1,4 +1,5 @@
-// Stand-in for Xamarin.Essentials (not served here): FilePicker asks at the host screen for the path of a file on this machine.
+// Stand-in for Xamarin.Essentials (not served here): FilePicker asks at the host screen for the path of a file on this machine and, as a phone does, hands the app a copy in its cache folder.
+using System;
 using System.IO;
 using System.Threading.Tasks;
 
@@ -25,7 +26,10 @@ namespace Xamarin.Essentials
             }
 
             HostScreen.Show?.Invoke($"[file picker] picked: {result.FullPath}");
-            return result;
+            var copy = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "cache", Guid.NewGuid().ToString("N"), result.FileName);
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(result.FullPath, copy);
+            return new FileResult(copy);
         }
     }
 }

@@ -31,18 +31,18 @@ namespace ControllerApp.Tests
         public ControllerSetupTests(AppFixture app) => _app = app;
 
         /// <summary>
-        /// A controller stand-in of its own: serial 100001 (its access point LR-100001 is in the
-        /// fixture's Wi-Fi file), on the code's default port 2777 at a loopback address of its
-        /// own, so the app's IP-in-use check meets no other test's controller.
+        /// A controller stand-in of its own: serial 100001 by default (its access point LR-100001
+        /// is in the fixture's Wi-Fi file), on the code's default port 2777 at a loopback address
+        /// of its own, so the app's IP-in-use check meets no other test's controller.
         /// </summary>
-        private static ControllerDevice.Device StartDevice(out string ip)
+        private static ControllerDevice.Device StartDevice(out string ip, uint serial = 100001)
         {
             for (var attempt = 0; ; attempt++)
             {
                 ip = $"127.0.{Rnd.Next(1, 255)}.{Rnd.Next(2, 255)}";
                 var device = new ControllerDevice.Device(new ControllerDevice.DeviceOptions
                 {
-                    Address = ip, Port = 2777, SerialNumber = 100001, Log = TextWriter.Null
+                    Address = ip, Port = 2777, SerialNumber = serial, Log = TextWriter.Null
                 });
                 try
                 {
@@ -56,13 +56,16 @@ namespace ControllerApp.Tests
             }
         }
 
-        /// <summary>The Wi-Fi radio's gateway (where a directly joined controller is) for a while.</summary>
-        private IDisposable Gateway(string ip)
+        /// <summary>The Wi-Fi file changed for a while.</summary>
+        private IDisposable Wifi(Func<string, string> change)
         {
             var original = File.ReadAllText(_app.WifiFile);
-            File.WriteAllText(_app.WifiFile, original.Replace("\"Gateway\":\"127.0.0.1\"", $"\"Gateway\":\"{ip}\""));
+            File.WriteAllText(_app.WifiFile, change(original));
             return new Restore(() => File.WriteAllText(_app.WifiFile, original));
         }
+
+        /// <summary>The Wi-Fi radio's gateway (where a directly joined controller is) for a while.</summary>
+        private IDisposable Gateway(string ip) => Wifi(s => s.Replace("\"Gateway\":\"127.0.0.1\"", $"\"Gateway\":\"{ip}\""));
 
         private sealed class Restore : IDisposable
         {
@@ -147,37 +150,50 @@ namespace ControllerApp.Tests
             }
         }
 
+        /// <summary>
+        /// The wizard (J5): the access point's QR text, Network mode, HomeNet for the device to
+        /// join (first with a wrong password, which the device cannot join, when asked), the
+        /// device's IP; gives the finish page.
+        /// </summary>
+        private string AddThroughWizard(string name, string ap, string ip, bool wrongPasswordFirst = false)
+        {
+            _app.Home();
+            _app.Phone.Run("tap 1");
+            _app.Phone.WaitFor("[ControlPointsPage]");
+            if (Tap("toolbar: ic_add_white.png").Contains("[WizardSignUpPage]")) Tap("button: Skip");
+            _app.Phone.WaitFor("[WizardPage1]");
+            _app.Phone.Run($"type {Find("entry:")} {name}");
+            Tap("button: QR Scan");
+            _app.Phone.Run($"answer WIFI:S:{ap};;");
+            _app.Phone.WaitFor("[WizardPage2]");
+            _app.Phone.Run($"toggle {Find("check: off")}");   // network mode
+            Tap("button: Next");
+            _app.Phone.WaitFor("[WizardWiFiDirectPage]");
+            Tap("row: HomeNet");
+            if (wrongPasswordFirst)
+            {
+                _app.Phone.Run($"type {Find("entry (password):")} wrong123");
+                Tap("button: Next");
+                Assert.Contains("[WizardWiFiDirectPage]", _app.Phone.WaitFor(AppResource.ControllerFailedConnectToWiFi));
+            }
+            _app.Phone.Run($"type {Find("entry (password):")} secret123");
+            Tap("button: Next");
+            _app.Phone.WaitFor("[WizardPage3]");
+            AnswerAll("OK");
+            _app.Phone.Run($"type {Find("entry:")} {ip}");
+            Tap("button: Next");
+            return _app.Phone.WaitFor("[WizardFinishPage]");
+        }
+
         [Fact]
-        public async Task J5_Wizard_QrScan_NetworkMode_ConfiguresTheDevice_AndSavesTheController()
+        public async Task J5_Wizard_QrScan_NetworkMode_RefusesAWrongNetworkPassword_ConfiguresTheDevice_AndSavesTheController()
         {
             using var device = StartDevice(out var ip);
             device.Update(s => { s.Settings.Red = 1; s.Settings.Green = 2; s.Settings.Blue = 3; s.ClockOffsetSeconds = 100000; });
             var name = "Hall" + Rnd.Next(100000);
             string screen;
             using (Gateway(ip))
-            {
-                _app.Home();
-                _app.Phone.Run("tap 1");
-                _app.Phone.WaitFor("[ControlPointsPage]");
-                screen = Tap("toolbar: ic_add_white.png");
-                if (screen.Contains("[WizardSignUpPage]")) Tap("button: Skip");
-                _app.Phone.WaitFor("[WizardPage1]");
-                _app.Phone.Run($"type {Find("entry:")} {name}");
-                Tap("button: QR Scan");
-                _app.Phone.Run("answer WIFI:S:LR-100001;;");
-                _app.Phone.WaitFor("[WizardPage2]");
-                _app.Phone.Run($"toggle {Find("check: off")}");   // network mode
-                Tap("button: Next");
-                _app.Phone.WaitFor("[WizardWiFiDirectPage]");
-                Tap("row: HomeNet");
-                _app.Phone.Run($"type {Find("entry (password):")} secret123");
-                Tap("button: Next");
-                _app.Phone.WaitFor("[WizardPage3]");
-                AnswerAll("OK");
-                _app.Phone.Run($"type {Find("entry:")} {ip}");
-                Tap("button: Next");
-                screen = _app.Phone.WaitFor("[WizardFinishPage]");
-            }
+                screen = AddThroughWizard(name, "LR-100001", ip, wrongPasswordFirst: true);
 
             Assert.Contains(name, screen);
             var state = device.State;
@@ -194,23 +210,40 @@ namespace ControllerApp.Tests
         }
     
         [Fact]
-        public void J6_List_SearchFindsTheController_RefreshPingsIt_AndATapOpensItsTabs()
+        public void J6_TwoControllersAddedThroughTheWizard_SearchFindsBoth_RefreshShowsEachOnesState_AndATapOpensItsTabs()
         {
-            var (device, name) = AddController("List");
-            OpenList(name);
-            ControlPointVm Row() => ListVm().Items.Single(c => c.Name == name);
-            Until(() => Row().ConnectionState == ConnectionState.Network, "online after the ping");
+            using var deviceA = StartDevice(out var ipA);
+            using var deviceB = StartDevice(out var ipB, 100002);
+            var prefix = "List" + Rnd.Next(100000);
+            var (nameA, nameB) = (prefix + "A", prefix + "B");
+            // Each access point's own gateway: where the phone reaches the device while joined to it.
+            using (Wifi(s => s.Replace("{\"Ssid\":\"LR-100001\",", $"{{\"Ssid\":\"LR-100002\",\"Gateway\":\"{ipB}\"}},{{\"Ssid\":\"LR-100001\",\"Gateway\":\"{ipA}\",")))
+            {
+                AddThroughWizard(nameA, "LR-100001", ipA);
+                Tap("button: Finish");
+                AddThroughWizard(nameB, "LR-100002", ipB);
+                Tap("button: Finish");
+            }
+            Assert.Equal((ipA, ipB), (deviceA.State.Network.Ip, deviceB.State.Network.Ip));
 
-            Tap("tap: " + name);
+            OpenList(prefix);
+            ControlPointVm Row(string name) => ListVm().Items.Single(c => c.Name == name);
+            string Icon(string name) => Regex.Match(_app.Phone.Screen(), $@"tap: {name}[^\n]*\n\s*image: (\S+)").Groups[1].Value;
+            Until(() => Row(nameA).ConnectionState == ConnectionState.Network && Row(nameB).ConnectionState == ConnectionState.Network, "both online after the ping");
+            Assert.Equal(("ic_wifi_online.png", "ic_wifi_online.png"), (Icon(nameA), Icon(nameB)));
+
+            Tap("tap: " + nameA);
             var screen = _app.Phone.WaitFor("[CpNetworkPage]");
             Assert.Contains("tab: CpMainPage", screen);
             Assert.Contains("label: Connected", screen);
 
-            device.Dispose();
-            OpenList(name);
+            deviceB.Dispose();
+            OpenList(prefix);
             Tap("refresh:");
-            Until(() => Row().ConnectionState == ConnectionState.Offline && Row().Error != null, "offline after the refresh");
-            Remove(name);
+            Until(() => Row(nameB).ConnectionState == ConnectionState.Offline && Row(nameB).Error != null, "B offline after the refresh");
+            Assert.Equal(ConnectionState.Network, Row(nameA).ConnectionState);
+            Assert.Equal(("ic_wifi_online.png", "ic_wifi_offline.png"), (Icon(nameA), Icon(nameB)));
+            Remove(nameA, nameB);
         }
 
         [Fact]

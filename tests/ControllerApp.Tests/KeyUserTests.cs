@@ -108,7 +108,9 @@ namespace ControllerApp.Tests
             var ann = Until(db => db.KeyUsers.SingleOrDefault(u => u.Name == "Ann" + tag));
             using (var db = Db())
             {
-                Assert.Equal(("Lee", "+100", "ann@x.org", photo), (ann.Surname, ann.Phone, ann.Email, ann.Photo));
+                // The picker hands a copy in the app's cache folder, as a phone does.
+                Assert.Equal(("Lee", "+100", "ann@x.org", System.IO.Path.GetFileName(photo)), (ann.Surname, ann.Phone, ann.Email, System.IO.Path.GetFileName(ann.Photo)));
+                Assert.StartsWith(System.IO.Path.Combine(_app.DataDir, "cache"), ann.Photo);
                 Assert.Equal((null, false, true), (ann.DateEnd, ann.IsActive, ann.Antipassback));
                 Assert.Equal(db.KeyUsersAccessRights.Single(a => a.Name == "Ar" + tag).Id, ann.KeyUserAccessRightsId);
                 Assert.Equal(db.Departments.Single(d => d.Name == "Dep" + tag).Id, ann.DepartmentId);

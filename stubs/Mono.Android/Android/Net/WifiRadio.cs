@@ -1,4 +1,4 @@
-// Stand-in for the phone's Wi-Fi radio (Android cannot run here): the networks in the air, the one joined, and this machine as the gateway, read from a JSON settings file.
+// Stand-in for the phone's Wi-Fi radio (Android cannot run here): the networks in the air, the one joined, and the gateway (this machine, or the joined network's own), read from a JSON settings file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +25,8 @@ namespace Android.Net.Wifi
             public int Level { get; set; } = -60;
             public string Capabilities { get; set; } = "[ESS]";
             public string Password { get; set; }
+            // Where this network's gateway is; null = the top-level one.
+            public string Gateway { get; set; }
         }
 
         public static WifiRadio Instance { get; } = new WifiRadio();
@@ -73,7 +75,7 @@ namespace Android.Net.Wifi
 
         public IPAddress Gateway
         {
-            get { lock (_gate) return IPAddress.Parse(Current.Gateway ?? "127.0.0.1"); }
+            get { lock (_gate) return IPAddress.Parse(Current.Networks.FirstOrDefault(n => n.Ssid == _connected)?.Gateway ?? Current.Gateway ?? "127.0.0.1"); }
         }
 
         public IPAddress PhoneIp
