@@ -92,7 +92,7 @@ namespace Xamarin.Forms.Platform.Android
                     // A page now on the platform runs its pending alerts and can be measured.
                     visual.IsPlatformEnabled = true;
                 }
-                // Cells are not in the logical tree: a table's are realized with it, a list's whenever its cells change (a new source resets them all).
+                // Cells are not in the logical tree: a table's are realized with it, a list's as it creates them, and all of them after a reset (a new source).
                 if (element is TableView table)
                 {
                     foreach (var cell in table.Root.SelectMany(section => section))
@@ -106,7 +106,7 @@ namespace Xamarin.Forms.Platform.Android
                         Realize(cell, context);
                     ((INotifyCollectionChanged)items).CollectionChanged += (s, e) =>
                     {
-                        foreach (var cell in items.ToList())
+                        foreach (var cell in e.NewItems?.OfType<Cell>().ToList() ?? items.ToList())
                             Realize(cell, context);
                     };
                 }
