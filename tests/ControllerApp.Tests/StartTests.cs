@@ -91,14 +91,15 @@ namespace ControllerApp.Tests
             var wifi = _app.Resolve<IWifiService>();
 
             var networks = await wifi.GetWifiNetworks();
-            var refused = await wifi.ConnectToWiFi("HomeNet", "wrong", ControllerApp.Models.WiFiSecurity.WPA);
             var joined = await wifi.ConnectToWiFi("LR-100001", null);
 
             Assert.Contains(networks, n => n.SSID == "LR-100001");
-            Assert.False(refused.IsSuccess);
             Assert.True(joined.IsSuccess);
             Assert.Equal("127.0.0.1", wifi.GetGatewayAddress());
             Assert.True(wifi.Disconnect("LR-100001"));
+            // Last: a refused request tears itself down (Disconnect) on the callback's thread after it answers.
+            var refused = await wifi.ConnectToWiFi("HomeNet", "wrong", ControllerApp.Models.WiFiSecurity.WPA);
+            Assert.False(refused.IsSuccess);
         }
     }
 }
