@@ -269,12 +269,12 @@ namespace ControllerApp.Controls
                 // explicitly.
                 case GridRowContent.Content:
                     gridRow.SetTouchColor(Color.Default);
-                    gridRow.BuildContent(gridRow.RightContentView);
+                    gridRow.BuildContent(gridRow.RightContentView, gridRow.RightContentView);
                     break;
                 // TapContent rows host a view and also stay tappable, so they keep TouchColor.
                 case GridRowContent.TapContent:
                     gridRow.SetTouchColor();
-                    gridRow.BuildContent(gridRow.RightContentView);
+                    gridRow.BuildContent(gridRow.RightContentView, gridRow.RightContentView);
                     break;
                 // Any value outside the three handled modes is rejected instead of leaving the row
                 // half configured.
