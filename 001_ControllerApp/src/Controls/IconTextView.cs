@@ -40,6 +40,9 @@ namespace ControllerApp.Controls
 			label.SetBinding(Label.TextColorProperty,
 				new Binding {Source = this, Path = TextColorProperty.PropertyName});
 			label.SetBinding(Label.FontSizeProperty, new Binding {Source = this, Path = FontSizeProperty.PropertyName});
+			label.SetBinding(Label.FontFamilyProperty, new Binding {Source = this, Path = FontFamilyProperty.PropertyName});
+			label.SetBinding(Label.FontAttributesProperty,
+				new Binding {Source = this, Path = FontAttributesProperty.PropertyName});
 			label.SetBinding(Label.FormattedTextProperty,
 				new Binding {Source = this, Path = FormattedTextProperty.PropertyName});
 
