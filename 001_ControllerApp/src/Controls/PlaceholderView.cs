@@ -60,9 +60,9 @@ namespace ControllerApp.Controls
                 if (!ReferenceEquals(Content, Placeholder) && Content != null && !ReferenceEquals(_content, Content))
                     _content = Content;
 
-                // This checks only for null; an empty list assigned to NullObject is handled in
-                // the property-changed callback.
-                if (NullObject == null)
+                // An empty list assigned to NullObject counts the same as null, as in the
+                // property-changed callback.
+                if (NullObject == null || (NullObject is IList list && list.Count == 0))
                 {
                     if (!ReferenceEquals(Content, Placeholder))
                         Content = Placeholder;
