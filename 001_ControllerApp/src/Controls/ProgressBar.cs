@@ -71,6 +71,7 @@ namespace ControllerApp.Controls
         public ProgressBar()
         {
             SetUpViews();
+            SetUpWidth(Percentage);
         }
 
         protected void SetUpViews()
@@ -182,8 +183,8 @@ namespace ControllerApp.Controls
                     new ColumnDefinition {Width = rightWidth},
                     new ColumnDefinition {Width = GridLength.Auto}
                 };
-                // Until Percentage first changes, no column definitions exist, so the layout is
-                // whatever Grid does without them.
+                // The constructor sets the initial definitions, so the columns match Percentage
+                // from the start.
                 ColumnDefinitions = col;
             }
             catch (Exception)
