@@ -145,10 +145,10 @@ namespace ControllerApp.Controls
 			{
 				try
 				{
-					// TotalX is added on every Running update rather than assigned, so TranslatedX
-					// is a running sum; only its sign is used afterwards.
-					TranslatedX += e.TotalX;
-					TranslatedY += e.TotalY;
+					// TotalX is already cumulative for the gesture, so it is assigned on every
+					// Running update; only its sign is used afterwards.
+					TranslatedX = e.TotalX;
+					TranslatedY = e.TotalY;
 				}
 				catch (Exception)
 				{
