@@ -298,7 +298,7 @@ namespace ControllerApp.Tests
         [Fact]
         public void J31_ExportReport_HandsACsvAndAnXlsxFileToTheShareService()
         {
-            var (device, cp) = AddController("J31 door");
+            var (device, cp) = AddController("J31 door, main");
             var card = NewCard();
             var user = AddUser("Vera", card, device);
             device.PresentCard(card);
@@ -333,7 +333,10 @@ namespace ControllerApp.Tests
             Assert.Contains(user.Name, csv.Split('\n').Single(l => l.Contains(cp.Name)));
             Assert.EndsWith(".xlsx", xlsx);
             using var zip = System.IO.Compression.ZipFile.OpenRead(xlsx);
-            Assert.Contains(zip.Entries, e => e.FullName.StartsWith("xl/worksheets/") && new StreamReader(e.Open()).ReadToEnd().Contains(user.Name));
+            var sheet = new StreamReader(zip.Entries.Single(e => e.FullName.StartsWith("xl/worksheets/")).Open()).ReadToEnd();
+            Assert.Contains(user.Name, sheet);
+            // a cell holds the name as it is: the comma is not quoted as in the CSV
+            Assert.Contains($">{cp.Name}<", sheet);
         }
 
         private ReportSettings[] Presets(string name) => _app.Run(async () =>

@@ -45,10 +45,10 @@ namespace ControllerApp.Extensions
                     if (!string.IsNullOrEmpty(value))
                     {
                         // A value containing a comma is wrapped in quotes so it stays one field.
-                        // Quotes already inside the value are not doubled.
+                        // Quotes already inside the value are doubled.
                         if (value.Contains(","))
                         {
-                            value = "\"" + value + "\"";
+                            value = "\"" + value.Replace("\"", "\"\"") + "\"";
                         }
 
                         // Quoting happens before line breaks are replaced. Each CR and LF becomes
@@ -124,13 +124,8 @@ namespace ControllerApp.Extensions
 
                         if (!string.IsNullOrEmpty(value))
                         {
-                            // Applies the same comma quoting and line-break flattening as GetCsv,
-                            // even though each value already sits in its own cell.
-                            if (value.Contains(","))
-                            {
-                                value = "\"" + value + "\"";
-                            }
-
+                            // Applies the same line-break flattening as GetCsv. Commas need no
+                            // quoting because each value already sits in its own cell.
                             if (value.Contains("\r"))
                             {
                                 value = value.Replace("\r", " ");
