@@ -16,10 +16,13 @@ using ControllerApp.Interfaces.SqLite;
 using ControllerApp.Interfaces.Storage;
 using ControllerApp.Models;
 using ControllerApp.Services.SqLite;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
 using Microsoft.EntityFrameworkCore;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
+using Xlsx = DocumentFormat.OpenXml.Spreadsheet;
 
 namespace ControllerApp.Tests
 {
@@ -160,6 +163,23 @@ namespace ControllerApp.Tests
             // the template's example user imports with its three keys
             Import(new Uri(Regex.Match(template, @"open: (\S+\.xlsx)").Groups[1].Value).LocalPath);
             Assert.Contains((await FindUser("John")).Keys, k => k.Type == UserKeyType.Pincode && k.Representation == "44455");
+
+            // A spreadsheet program leaves an empty cell out of its row: the cells after it keep their columns.
+            var sheetFile = Path.Combine(_app.DataDir, name + "c.xlsx");
+            using (var sheet = SpreadsheetDocument.Create(sheetFile, SpreadsheetDocumentType.Workbook))
+            {
+                Xlsx.Row Row(uint number, params string[] cells) => new Xlsx.Row(cells.Select((text, i) => text == null ? null :
+                    new Xlsx.Cell { CellReference = $"{(char)('A' + i)}{number}", DataType = Xlsx.CellValues.String, CellValue = new Xlsx.CellValue(text) }).Where(c => c != null));
+                sheet.AddWorkbookPart().Workbook = new Xlsx.Workbook();
+                sheet.WorkbookPart.AddNewPart<WorksheetPart>().Worksheet = new Xlsx.Worksheet(new Xlsx.SheetData(
+                    Row(1, "ExpireDate", "Name", "Phone", "Email", "AccessRightsName"),
+                    Row(2, "unlim", name + "c", null, name + "c@test.example", "Any")));
+            }
+            Import(sheetFile);
+            _app.Phone.WaitFor("[DatabaseMaintainPage]");
+            user = await FindUser(name + "c");
+            Assert.Equal(name + "c@test.example", user.Email);
+            Assert.Null(user.Phone);
         }
 
         [Fact]

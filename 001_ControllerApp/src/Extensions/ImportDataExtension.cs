@@ -54,8 +54,8 @@ namespace ControllerApp.Extensions
 
             var propertyInfos = typeof(T).GetProperties();
 
-            // Header cells are matched by their position in the row's cell list, not by column
-            // letter, so a blank header cell omitted from the XML shifts later columns.
+            // Header cells are matched by their column letter, or by their position in the row's
+            // cell list when a cell carries no reference.
             var headerCells = firstRow.ChildElements.OfType<Cell>().ToList();
 
             for (var i = 0; i < headerCells.Count; i++)
@@ -64,7 +64,7 @@ namespace ControllerApp.Extensions
                 // is ignored, and a duplicate header maps both columns to the same property.
                 if (propertyInfos.Any(c => c.Name == ReadExcelCell( headerCells[i], spreadsheetDocument.WorkbookPart)))
                 {
-                    headerMapping[i] = propertyInfos.First(d => d.Name == ReadExcelCell(headerCells[i], spreadsheetDocument.WorkbookPart)).Name;
+                    headerMapping[GetColumnIndex(headerCells[i], i)] = propertyInfos.First(d => d.Name == ReadExcelCell(headerCells[i], spreadsheetDocument.WorkbookPart)).Name;
                 }
             }
 
@@ -93,7 +93,7 @@ namespace ControllerApp.Extensions
                             val = null;
                         }
 
-                        if (headerMapping.TryGetValue(i, out var propertyName))
+                        if (headerMapping.TryGetValue(GetColumnIndex(rowCells[i], i), out var propertyName))
                         {
                             // Values are set as strings, so every mapped property must be of type
                             // string or SetValue throws.
@@ -105,6 +105,28 @@ namespace ControllerApp.Extensions
                 }
             }
             return result;
+        }
+
+        private static int GetColumnIndex(Cell cell, int fallback)
+        {
+            var reference = cell.CellReference?.Value;
+            if (string.IsNullOrEmpty(reference))
+            {
+                return fallback;
+            }
+
+            var index = 0;
+            foreach (var ch in reference)
+            {
+                if (!char.IsLetter(ch))
+                {
+                    break;
+                }
+
+                index = index * 26 + (char.ToUpperInvariant(ch) - 'A' + 1);
+            }
+
+            return index == 0 ? fallback : index - 1;
         }
 
         private static string ReadExcelCell(Cell cell, WorkbookPart workbookPart)
