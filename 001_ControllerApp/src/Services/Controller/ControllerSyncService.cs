@@ -420,8 +420,12 @@ namespace ControllerApp.Services.Controller
             if (model.ControlPoint is not null || model.ControlPointId is not null)
             {
                 // A supplied view model takes precedence. Otherwise the control point is loaded by
-                // id, and a missing row maps to null.
-                controlPoints.Add(model.ControlPoint ?? _mapper.Map<ControlPointVm>(await context.ControlPoints.FindAsync(model.ControlPointId)));
+                // id, and a missing row is skipped.
+                var controlPoint = model.ControlPoint ?? _mapper.Map<ControlPointVm>(await context.ControlPoints.FindAsync(model.ControlPointId));
+                if (controlPoint is not null)
+                {
+                    controlPoints.Add(controlPoint);
+                }
             }
             else
             {
