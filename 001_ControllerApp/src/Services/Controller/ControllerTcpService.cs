@@ -281,14 +281,16 @@ namespace ControllerApp.Services.Controller
 
 		private string GetUniqueHostName(ControllerPacket packet) => $"{packet.HostName}_{packet.Port}_{packet.Recipient}";
 
-		public Task StartOnlineMessage(ControllerPacket<int> packet)
+		public async Task StartOnlineMessage(ControllerPacket<int> packet)
 		{
 			// A second start for a controller that is already listening returns at once, so only
 			// one loop ever runs per controller.
 			if (!_listeningControllers.TryAdd(GetUniqueHostName(packet), packet))
-				return Task.CompletedTask;
+				return;
 
-			return ExecuteSingleCommand(packet, async context =>
+			try
+			{
+			await ExecuteSingleCommand(packet, async context =>
 			{
 				var packetBytes = BuildPacket(ControllerCommands.ONLINE_MESSAGE, packet);
 				var data = new byte[1];
@@ -355,6 +357,12 @@ namespace ControllerApp.Services.Controller
 
 				throw GetLastError(ControllerCommands.ONLINE_MESSAGE);
 			}, TimeSpan.FromMinutes(15), command: ControllerCommands.ONLINE_MESSAGE);
+			}
+			finally
+			{
+				((ICollection<KeyValuePair<string, ControllerPacket>>)_listeningControllers).Remove(
+					new KeyValuePair<string, ControllerPacket>(GetUniqueHostName(packet), packet));
+			}
 		}
 
 		/// <summary>
