@@ -75,7 +75,7 @@ namespace ControllerApp.Services
             if(keyUserAccessIds != null && keyUserAccessIds.Any())
             {
                 await using var context = _contextFactory.CreateEvvirenDbContext();
-                var result = await context.KeyUsers.Where(x => keyUserAccessIds.Contains(x.Id)).ToListAsync();
+                var result = await context.KeyUsers.Where(x => keyUserAccessIds.Contains((int)x.KeyUserAccessRightsId)).ToListAsync();
                 return result.ToArray();
             }
 
