@@ -101,8 +101,13 @@ namespace ControllerApp.Services.Storage
 
         public async Task<bool> Contains<T>(string key)
         {
-            // Goes through GetAsync, so for value types with a non-null default this returns true
-            // even when the key is missing.
+            // Checks presence first, then goes through GetAsync so stored values that read as null
+            // count as missing.
+            if (!await Contains(key))
+            {
+                return false;
+            }
+
             return await this.GetAsync<T>(key) != null;
         }
     }
