@@ -33,8 +33,8 @@ namespace ControllerApp.Services.WebApi
 
         /// <summary>
         /// Builds its own client from baseUrl instead of the configured one, so it works before
-        /// WebApiUrl has been used. Goes through the overridden MakeGenericRequest, so a 401 here
-        /// also triggers the re-login path.
+        /// WebApiUrl has been used. Goes through the base MakeGenericRequest, so a 401 here
+        /// is returned as is and does not trigger the re-login path.
         /// </summary>
         public virtual async Task<IResponse<WebApiData<UserResponse>>> Login(string baseUrl, string userName,
             string password)
@@ -44,7 +44,7 @@ namespace ControllerApp.Services.WebApi
                 Email = userName,
                 Password = password
             };
-            return await MakeGenericRequest(ct =>
+            return await base.MakeGenericRequest(ct =>
                 MakeRequest(innerCt => ApiService.GetApi(new HttpClientOptions(new Uri(baseUrl))).Login(model, innerCt), ct));
         }
 
