@@ -175,6 +175,10 @@ namespace ControllerApp.ViewModels.AccessRight
                     _eventAggregator.GetEvent<ScheduleUpdateEvent>().Publish(vm);
                     _eventAggregator.GetEvent<ScheduleUpdateEvent>().Subscribe(OnScheduleUpdated);
                 }
+                catch (Exception e)
+                {
+                    LogError(e);
+                }
                 finally
                 {
                     HideLoader();
