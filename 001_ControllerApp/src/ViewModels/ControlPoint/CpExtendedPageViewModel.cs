@@ -384,6 +384,12 @@ namespace ControllerApp.ViewModels.ControlPoint
         {
             LogMethodStarted();
 
+            if (_changingLedInProgress)
+            {
+                LogMethodEnded();
+                return;
+            }
+
             if (CurrentColor == ControlPoint.Color && LedForm == ControlPoint.LedForm &&
                 ColorLevel == ControlPoint.ColorLevel)
             {
@@ -404,8 +410,7 @@ namespace ControllerApp.ViewModels.ControlPoint
                 // A push already in progress is not interrupted; changes made during it are not
                 // queued and are dropped. Before Init has run, setting the backing properties
                 // would otherwise push the values that are only being loaded.
-                if (_changingLedInProgress ||
-                    !_hasInitialized ||
+                if (!_hasInitialized ||
                     ConnectionState == ConnectionState.Offline ||
                     ControlPoint == null)
                 {
@@ -448,7 +453,22 @@ namespace ControllerApp.ViewModels.ControlPoint
                 controller.LedForm = _ledForm;
                 controller.HexColor = CurrentColor.GetHexString();
 
-                await SaveToDatabase();
+                var temporaryDirectMode = controller.IsTemporaryDirect;
+                controller.ResetTemporaryDirect();
+                try
+                {
+                    _mapper.Map(controller, controller.DbEntity);
+                    await using var dataContext = ContextFactory.CreateEvvirenDbContext();
+                    dataContext.ControlPoints.Update(controller.DbEntity);
+                    await dataContext.CommitAsync();
+                }
+                finally
+                {
+                    if (temporaryDirectMode)
+                    {
+                        controller.EnableTemporaryDirectMode();
+                    }
+                }
 
                 _eventAggregator.GetEvent<ControlPointUpdated>().Publish((ControlPoint, this));
             }
