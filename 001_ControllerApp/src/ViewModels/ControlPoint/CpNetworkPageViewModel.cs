@@ -167,7 +167,11 @@ namespace ControllerApp.ViewModels.ControlPoint
 
         public bool IsCloud {
             get => _isCloud;
-            set => SetProperty(ref _isCloud, value);
+            set => SetProperty(ref _isCloud, value, () =>
+            {
+                RaisePropertyChanged(nameof(TcpSettingsAvailable));
+                RaisePropertyChanged(nameof(DhcpAvailable));
+            });
         }
 
         /// <summary>
@@ -182,7 +186,7 @@ namespace ControllerApp.ViewModels.ControlPoint
         
         public bool DhcpMode {
             get => _dhcpMode;
-            set => SetProperty(ref _dhcpMode, value);
+            set => SetProperty(ref _dhcpMode, value, () => RaisePropertyChanged(nameof(TcpSettingsAvailable)));
         }
 
         public string ConnectionIp {
