@@ -401,6 +401,11 @@ namespace ControllerApp.ViewModels.KeyUsers
             {
                 _userDialogs.ShowErrorToast(e.Message);
             }
+            catch (Exception e)
+            {
+                LogError(e, nameof(OnShareViKey));
+                DisplayError(ControllerSubModule.Resources.ErrorResource.UnknownError);
+            }
             finally
             {
                 IsBusy = false;
