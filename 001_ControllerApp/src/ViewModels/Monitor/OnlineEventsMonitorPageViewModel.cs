@@ -465,7 +465,7 @@ namespace ControllerApp.ViewModels.Monitor
 
                                     await Task.Delay(TimeSpan.FromSeconds(30));
 
-                                    StopListenController(controllerId, ex.ErrorCode == 10).ConfigureAwait(false);
+                                    await StopListenController(controllerId, ex.ErrorCode == 10);
                                     StartListenController(controllerId).ConfigureAwait(false);
 
                                 }
