@@ -161,6 +161,11 @@ namespace ControllerApp.ViewModels.Popups
             catch (Exception ex)
             {
                 LogError(ex, nameof(OnOk));
+                if (State == UpdateState.UpdateInProgress)
+                {
+                    State = UpdateState.UpdateFailed;
+                    Text = $"{AppResource.OTAUpdateFailed}\n{ex.Message}";
+                }
             }
             finally
             {
@@ -237,6 +242,12 @@ namespace ControllerApp.ViewModels.Popups
             {
                 State = UpdateState.UpdateFailed;
                 Text = $"{AppResource.OTAUpdateFailed}\n{controllerEx.Message}";
+            }
+            catch (Exception ex)
+            {
+                LogError(ex, nameof(OnUpdateFinished));
+                State = UpdateState.UpdateFailed;
+                Text = $"{AppResource.OTAUpdateFailed}\n{ex.Message}";
             }
             finally
             {
