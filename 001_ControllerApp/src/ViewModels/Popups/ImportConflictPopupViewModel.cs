@@ -32,6 +32,7 @@ namespace ControllerApp.ViewModels.Popups
             {
                 RaisePropertyChanged(nameof(Content));
                 RaisePropertyChanged(nameof(Description));
+                RaisePropertyChanged(nameof(Title));
             });
         }
 
