@@ -158,8 +158,7 @@ namespace ControllerApp.ViewModels.Reports
 
                     // The cast relies on ImageSource's implicit string conversion, treating Photo
                     // as a file path or URI.
-                    if (!string.IsNullOrEmpty(User.Photo))
-                        UserImage = (ImageSource) User.Photo;
+                    UserImage = string.IsNullOrEmpty(User.Photo) ? null : (ImageSource) User.Photo;
                 }
             }
             catch (NullReferenceException ex)
