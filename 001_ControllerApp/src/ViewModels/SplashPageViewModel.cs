@@ -201,7 +201,14 @@ namespace ControllerApp.ViewModels
                             {
                                 // If resetting the connection throws, the delete is still
                                 // attempted before the error is logged.
-                                File.Delete(Constants.Constants.DatabasePath);
+                                try
+                                {
+                                    File.Delete(Constants.Constants.DatabasePath);
+                                }
+                                catch (Exception deleteException)
+                                {
+                                    LogError(deleteException, "Clearing bad database failed");
+                                }
 
                                 LogError(e, "Clearing bad database failed");
                             }
