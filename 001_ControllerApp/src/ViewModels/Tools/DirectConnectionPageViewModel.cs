@@ -143,13 +143,14 @@ namespace ControllerApp.ViewModels.Tools
 
                 if (ConnectionState == ConnectionState.Direct && IsConnected)
                 {
+                    var disconnectFailed = false;
                     try
                     {
                         // Failure to drop the hotspot leaves the state as it was; the finally
-                        // block below does not run for this return path since it is inside the
-                        // inner try, so state is reset there too.
+                        // block below skips the reset for this return path.
                         if (!_wifiService.Disconnect(SelectedItem.ApSSID))
                         {
+                            disconnectFailed = true;
                             DisplayError(AppResource.WiFiDisconnectionFailed);
                             return;
                         }
@@ -169,10 +170,13 @@ namespace ControllerApp.ViewModels.Tools
                     }
                     finally
                     {
-                        // Runs even if the reload throws, so the page always ends up offline after
-                        // a disconnect attempt.
-                        IsConnected = false;
-                        ConnectionState = ConnectionState.Offline;
+                        // Runs even if the reload throws, so the page ends up offline after a
+                        // disconnect attempt unless the hotspot could not be dropped.
+                        if (!disconnectFailed)
+                        {
+                            IsConnected = false;
+                            ConnectionState = ConnectionState.Offline;
+                        }
                     }
 
                     return;
