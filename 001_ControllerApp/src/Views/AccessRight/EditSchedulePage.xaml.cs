@@ -39,9 +39,9 @@ namespace ControllerApp.Views.AccessRight
             {
                 try
                 {
-                    // TotalX is cumulative for the gesture, so summing it across updates only
-                    // matters for its sign; any net leftward drag (negative) shows the menu.
-                    this.TranslatedX += e.TotalX;
+                    // TotalX is cumulative for the gesture, so the latest value is the net drag;
+                    // any net leftward drag (negative) shows the menu.
+                    this.TranslatedX = e.TotalX;
                     this.TranslatedY += e.TotalY;
 
                 }
@@ -73,7 +73,7 @@ namespace ControllerApp.Views.AccessRight
             {
                 try
                 {
-                    this.TranslatedX += e.TotalX;
+                    this.TranslatedX = e.TotalX;
                     this.TranslatedY += e.TotalY;
 
                 }

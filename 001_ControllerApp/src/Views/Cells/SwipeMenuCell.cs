@@ -111,9 +111,9 @@ namespace ControllerApp.Views.Cells
             {
                 try
                 {
-                    // TotalX is accumulated per event, so only its sign matters: any leftward drag
-                    // ends as "show" and anything else as "hide".
-                    TranslatedX += e.TotalX;
+                    // TotalX is cumulative for the gesture, so the latest value is the net drag:
+                    // a net leftward drag ends as "show" and anything else as "hide".
+                    TranslatedX = e.TotalX;
                     TranslatedY += e.TotalY;
                 }
                 catch (Exception)
