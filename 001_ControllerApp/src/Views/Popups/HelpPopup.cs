@@ -53,7 +53,7 @@ namespace ControllerApp.Views.Popups
             };
 
             mainGrid.Children.Add(titleLabel, 1, 0);
-            closeImage.SetBinding(Button.CommandProperty, new Binding { Source = BindingContext, Path = "CloseCommand" });
+            closeImage.SetBinding(ImageButton.CommandProperty, new Binding { Source = BindingContext, Path = "CloseCommand" });
             // The close button shares the title's cell and sits at its right end. Being added
             // after the label, it is drawn on top and takes taps where the two overlap.
             mainGrid.Children.Add(closeImage, 1, 0);
