@@ -17,7 +17,7 @@ namespace ControllerApp.Views.Popups
                 _percentIndication = value;
 
                 _percentLabel.IsVisible = _percentIndication;
-                if (Device.RuntimePlatform == "Android")
+                if (Device.RuntimePlatform == "Android" && _activityIndicator != null)
                 {
                     if (_percentIndication)
                     {
