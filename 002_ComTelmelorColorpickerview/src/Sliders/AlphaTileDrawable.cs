@@ -64,7 +64,7 @@ namespace Com.Telmelor.Colorpickerview.Sliders
 			// wrapper, which turns it into its own reference. The signature string must match a
 			// Java constructor.
 			SetHandle (
-					_members.InstanceMethods.StartCreateInstance ("()V", GetType (), null),
+					_members.InstanceMethods.StartCreateInstance ("()V", GetType (), null).Handle,
 					JniHandleOwnership.TransferLocalRef);
 
 			// Runs the Java constructor only after SetHandle, so any Java callback into an
@@ -87,7 +87,7 @@ namespace Com.Telmelor.Colorpickerview.Sliders
 				// does with null is decided on the Java side.
 				__args [0] = new JniArgumentValue (builder == null ? IntPtr.Zero : ((global::Java.Lang.Object) builder).Handle);
 				SetHandle (
-						_members.InstanceMethods.StartCreateInstance ("(Lcom/telmelor/colorpickerview/sliders/AlphaTileDrawable$Builder;)V", GetType (), __args),
+						_members.InstanceMethods.StartCreateInstance ("(Lcom/telmelor/colorpickerview/sliders/AlphaTileDrawable$Builder;)V", GetType (), __args).Handle,
 						JniHandleOwnership.TransferLocalRef);
 				_members.InstanceMethods.FinishCreateInstance ("(Lcom/telmelor/colorpickerview/sliders/AlphaTileDrawable$Builder;)V", this, __args);
 			}
@@ -272,7 +272,7 @@ namespace Com.Telmelor.Colorpickerview.Sliders
 					return;
 
 				SetHandle (
-						_members.InstanceMethods.StartCreateInstance ("()V", GetType (), null),
+						_members.InstanceMethods.StartCreateInstance ("()V", GetType (), null).Handle,
 						JniHandleOwnership.TransferLocalRef);
 
 				_members.InstanceMethods.FinishCreateInstance ("()V", this, null);
