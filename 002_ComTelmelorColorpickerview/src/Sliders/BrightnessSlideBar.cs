@@ -50,7 +50,7 @@ namespace Com.Telmelor.Colorpickerview.Sliders
 				// accepted depends on the Java side.
 				__args [0] = new JniArgumentValue (context == null ? IntPtr.Zero : ((global::Java.Lang.Object) context).Handle);
 				SetHandle (
-						_members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;)V", GetType (), __args),
+						_members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;)V", GetType (), __args).Handle,
 						JniHandleOwnership.TransferLocalRef);
 				_members.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;)V", this, __args);
 			}
@@ -70,7 +70,7 @@ namespace Com.Telmelor.Colorpickerview.Sliders
 				// constructor used when a layout is inflated.
 				__args [1] = new JniArgumentValue (attrs == null ? IntPtr.Zero : ((global::Java.Lang.Object) attrs).Handle);
 				SetHandle (
-						_members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;)V", GetType (), __args),
+						_members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;)V", GetType (), __args).Handle,
 						JniHandleOwnership.TransferLocalRef);
 				_members.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;)V", this, __args);
 			}
@@ -91,7 +91,7 @@ namespace Com.Telmelor.Colorpickerview.Sliders
 				__args [1] = new JniArgumentValue (attrs == null ? IntPtr.Zero : ((global::Java.Lang.Object) attrs).Handle);
 				__args [2] = new JniArgumentValue (defStyleAttr);
 				SetHandle (
-						_members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;I)V", GetType (), __args),
+						_members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;I)V", GetType (), __args).Handle,
 						JniHandleOwnership.TransferLocalRef);
 				_members.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;I)V", this, __args);
 			}
@@ -111,7 +111,7 @@ namespace Com.Telmelor.Colorpickerview.Sliders
 				__args [2] = new JniArgumentValue (defStyleAttr);
 				__args [3] = new JniArgumentValue (defStyleRes);
 				SetHandle (
-						_members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;II)V", GetType (), __args),
+						_members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;II)V", GetType (), __args).Handle,
 						JniHandleOwnership.TransferLocalRef);
 				_members.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;II)V", this, __args);
 			}

@@ -38,8 +38,6 @@ namespace Java.Lang
             Handle = JavaVm.Adopt(this, value, transfer);
         }
 
-        protected void SetHandle(JniObjectReference value, JniHandleOwnership transfer) => SetHandle(value.Handle, transfer);
-
         // The managed peer of the Java object a reference points at: its existing peer, or a new wrapper of type T.
         public static T GetObject<T>(IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject =>
             (T)GetObject(handle, transfer, typeof(T));
