@@ -27,7 +27,7 @@ namespace ControllerApp.Droid.Effects
 
         protected override void OnDetached()
         {
-            if (!IsDisposed)
+            if (!IsDisposed && View != null)
             {
                 // Sets nested scrolling to false, not to the value seen before attaching.
                 View.NestedScrollingEnabled = false;
