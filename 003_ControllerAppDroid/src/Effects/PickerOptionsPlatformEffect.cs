@@ -62,6 +62,11 @@ namespace ControllerApp.Droid.Effects
         {
             base.OnElementPropertyChanged(args);
 
+            if (View == null)
+            {
+                return;
+            }
+
 
             if (args.PropertyName == ControllerApp.Effects.PickerOptions.TitleColorProperty.PropertyName)
             {
