@@ -58,8 +58,8 @@ namespace ControllerApp.Droid.Effects
 
         protected override void OnDetached()
         {
-            // Unsubscribes only from JellyBean (16) up to, but not including, LollipopMr1 (22).
-            if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.JellyBean && global::Android.OS.Build.VERSION.SdkInt < global::Android.OS.BuildVersionCodes.LollipopMr1)
+            // Unsubscribes from JellyBean (16) upward, matching OnAttached.
+            if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.JellyBean)
             {
                 if (View is SwitchCompat control)
                 {
