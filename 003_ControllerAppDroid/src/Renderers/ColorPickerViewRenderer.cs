@@ -53,12 +53,12 @@ namespace ControllerApp.Droid.Renderers
 
             if (e.OldElement != null)
             {
-                Control.ColorListener?.Dispose();
                 Control.ColorListener = null;
             }
 
             if (e.NewElement != null)
             {
+                Control.ColorListener = this;
                 // A default (unset) Color is not written, so the previously stored colour stays in
                 // place.
                 if (Element.Color != default(Xamarin.Forms.Color))
