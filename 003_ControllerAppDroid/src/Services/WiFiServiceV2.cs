@@ -212,8 +212,8 @@ namespace ControllerApp.Droid.Services
 
             var networkRequestWait = NetworkRequestTimeout;
 
-            // The backstop is 5 s longer than the request timeout, so the system normally reports
-            // OnUnavailable first. That is 125 s from Q on and 65 s below.
+            // The backstop is 5 s longer than the request timeout, so from API 26 on the system
+            // normally reports OnUnavailable first. That is 125 s from Q on and 65 s below.
             using var cts = new CancellationTokenSource(networkRequestWait.Add(TimeSpan.FromSeconds(5)));
 
             await using (cts.Token.Register(() => { _taskCompletionSource.TrySetResult(false); }))
@@ -240,8 +240,11 @@ namespace ControllerApp.Droid.Services
                         _networkCallback = new MyNetworkCallback(this);
 
                         // ReSharper disable once PossibleNullReferenceException
-                        ConnectivityManagerInstance.RequestNetwork(requestBuilder.Build(), _networkCallback,
-                            (int)NetworkRequestTimeout.TotalMilliseconds);
+                        if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
+                            ConnectivityManagerInstance.RequestNetwork(requestBuilder.Build(), _networkCallback,
+                                (int)NetworkRequestTimeout.TotalMilliseconds);
+                        else
+                            ConnectivityManagerInstance.RequestNetwork(requestBuilder.Build(), _networkCallback);
                     }
                     catch (Java.Lang.SecurityException e)
                     {

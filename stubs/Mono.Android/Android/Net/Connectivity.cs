@@ -65,6 +65,9 @@ namespace Android.Net
 
         // A Wi-Fi specifier makes the radio join that network (refused on a wrong passphrase or when it is not in the air);
         // without one the current Wi-Fi network satisfies the request. The callback runs off the UI thread, as on Android.
+        public void RequestNetwork(NetworkRequest request, NetworkCallback networkCallback) =>
+            RequestNetwork(request, networkCallback, 0);
+
         public void RequestNetwork(NetworkRequest request, NetworkCallback networkCallback, int timeoutMs)
         {
             var entry = new Request { NetworkRequest = request };

@@ -9,6 +9,7 @@ namespace Android.OS
         Lollipop = 21,
         LollipopMr1 = 22,
         M = 23,
+        O = 26,
         Q = 29
     }
 
