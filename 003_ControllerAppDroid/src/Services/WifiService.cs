@@ -139,6 +139,7 @@ namespace ControllerApp.Droid.Services
                 // already saved network with the same SSID is reused, and only if none exists is
                 // the call a failure.
                 var netId = WiFiManagerImplementation.AddNetwork(wifiConfiguration);
+                var reusedExisting = netId == -1;
                 if (netId == -1)
                 {
                     netId = GetExistingNetworkId(WiFiManagerImplementation, ssid);
@@ -150,9 +151,10 @@ namespace ControllerApp.Droid.Services
 
                 if (!WiFiManagerImplementation.EnableNetwork(netId, true))
                 {
-                    // Removes the entry again so a network that could not be enabled is not left
-                    // saved.
-                    WiFiManagerImplementation.RemoveNetwork(netId);
+                    // Removes an entry added here so a network that could not be enabled is not
+                    // left saved.
+                    if (!reusedExisting)
+                        WiFiManagerImplementation.RemoveNetwork(netId);
                     return ConnectResult.Failure(-1, null);
                 }
 
@@ -175,9 +177,10 @@ namespace ControllerApp.Droid.Services
 
                 if (!connected)
                 {
-                    // On failure the saved network is removed and any Wi-Fi lock is dropped. The
+                    // On failure a network added here is removed and any Wi-Fi lock is dropped. The
                     // lock is taken only after a confirmed connection.
-                    WiFiManagerImplementation.RemoveNetwork(netId);
+                    if (!reusedExisting)
+                        WiFiManagerImplementation.RemoveNetwork(netId);
                     ReleaseWifiLock();
                 }
 
@@ -265,7 +268,7 @@ namespace ControllerApp.Droid.Services
 
         protected virtual IPAddress FormatIp(long address)
         {
-            if (!IPAddress.TryParse(address.ToString(), out var ipAddress))
+            if (!IPAddress.TryParse((address & 0xFFFFFFFFL).ToString(), out var ipAddress))
                 return null;
             var ipBytes = ipAddress.GetAddressBytes();
             if (BitConverter.IsLittleEndian)
