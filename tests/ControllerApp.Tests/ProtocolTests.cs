@@ -30,6 +30,8 @@ namespace ControllerApp.Tests
 
             public Task<string> GetString(ControllerPacket packet, ControllerCommands command) => GetStringData(packet, command);
 
+            public Task SetString(ControllerPacket<string> packet, ControllerCommands command) => SetStringData(packet, command);
+
             public Task<int> Bulk(ControllerPacket packet, int count) => ExecuteSingleCommand(packet, context =>
             {
                 for (var i = 0; i < count; i++)
@@ -143,6 +145,17 @@ namespace ControllerApp.Tests
             var (port, _, _) = Serve((f, n) => Reply(f, data: n == 1 ? null : System.Text.Encoding.ASCII.GetBytes("HomeWiFi")));
 
             Assert.Equal("HomeWiFi", await new Service().GetString(Packet(port), ControllerCommands.GET_SSID));
+        }
+
+        [Fact]
+        public async Task StringLongerThanTheDataField_IsRefused_NotSentEmpty()
+        {
+            var (port, frames, _) = Serve((f, _) => Reply(f));
+            var packet = new ControllerPacket<string>(new string('p', 33), "127.0.0.1", port, "secret1", Serial, false, 0) { Sender = 7 };
+
+            await Assert.ThrowsAsync<ControllerException>(() => new Service().SetString(packet, ControllerCommands.SET_PASS));
+
+            Assert.DoesNotContain(frames, f => Command(f) == (short)ControllerCommands.SET_PASS);
         }
 
         [Fact]

@@ -85,13 +85,17 @@ namespace ControllerSubModule.Device
 
                  var data = new byte[32];
                  var bytes = Encoding.Default.GetBytes(packetInfo.Data);
-                 // A string longer than 32 encoded bytes is not copied at all, and the packet goes
-                 // out with an empty data field. A string that fits is padded with zero bytes up
+                 // A string longer than 32 encoded bytes is rejected before the packet is sent.
+                 // A string that fits is padded with zero bytes up
                  // to the byte before the end marker.
                  if (bytes.Length <= data.Length)
                  {
                      data = bytes;
                      SetData(ref packet, data, left: Convert.ToByte('\0'));
+                 }
+                 else
+                 {
+                     throw new ArgumentException($"Encoded value exceeds the {data.Length}-byte data field", nameof(packetInfo));
                  }
 
                  var response = ReadWritePacketWithAuth(context, packet);
