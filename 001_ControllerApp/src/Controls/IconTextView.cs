@@ -28,12 +28,11 @@ namespace ControllerApp.Controls
 
 		private void BuildView()
 		{
-			var textLabel = new Label
+			var label = new Label
 			{
 				VerticalTextAlignment = TextAlignment.Center,
 			};
 
-			var label = textLabel;
 			// Text and FormattedText are both bound; when FormattedText is non-null the label
 			// shows it in place of Text.
 			label.SetBinding(Label.TextProperty, new Binding {Source = this, Path = TextProperty.PropertyName});
@@ -48,13 +47,12 @@ namespace ControllerApp.Controls
 
 			// The 20x20 request is replaced at once by the ImageWidth/ImageHeight bindings, whose
 			// defaults are also 20.
-			var image = new CachedImage
+			var iconImage = new CachedImage
 			{
 				HeightRequest = 20,
 				WidthRequest = 20,
 			};
 
-			var iconImage = image;
 			iconImage.SetBinding(VisualElement.WidthRequestProperty,
 				new Binding {Source = this, Path = ImageWidthProperty.PropertyName});
 			iconImage.SetBinding(VisualElement.HeightRequestProperty,

@@ -43,13 +43,12 @@ namespace ControllerApp.Controls
 				Style = Application.Current.Resources["LoadingStyle"] as Style,
 			};
 
-			var lblMessage = new Label
+			var label = new Label
 			{
 				HorizontalTextAlignment = TextAlignment.Center,
 				Margin = new Thickness(25, 5),
 			};
 
-			var label = lblMessage;
 			// Fallback and null values keep the default loading text visible when LoadingText is
 			// cleared or the binding fails.
 			label.SetBinding(Label.TextProperty, new Binding {
