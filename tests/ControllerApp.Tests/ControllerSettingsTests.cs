@@ -182,6 +182,10 @@ namespace ControllerApp.Tests
             Assert.Equal(("ntp.xtom.com", 6), (state.NtpHost, (int)state.NtpInterval));
             Assert.InRange(state.ClockOffsetSeconds, -60, 60);
             Assert.Equal("ntp.xtom.com", Stored(id).NtpServer);
+            // a zone west of Greenwich reads back negative
+            device.Update(s => s.Gmt = -5);
+            var tcp = _app.Resolve<ControllerApp.Interfaces.IControllerTcpService>();
+            Assert.Equal(-5, _app.Run(() => tcp.GetControllerTime(new ControllerSubModule.Device.ControllerPacket("127.0.0.1", device.Port, null, device.SerialNumber, false, 0))).Gmt);
 
             Assert.Contains("[toast] Device restart initiated", Tap("button: Restart device"));
 

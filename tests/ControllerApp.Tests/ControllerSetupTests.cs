@@ -345,6 +345,13 @@ namespace ControllerApp.Tests
                 Assert.Equal("ap" + name, Xamarin.Essentials.HostScreen.LastClipboardText);
                 Tap("tap: Device settings");
                 Assert.Contains("tab: CpMainPage", _app.Phone.WaitFor("[CpNetworkPage]"));
+
+                // A save over the direct link ends the temporary direct mode.
+                var vm = _app.Phone.Invoke(() => (CpNetworkPageViewModel)((TabbedPage)((NavigationPage)((FlyoutPage)Application.Current.MainPage).Detail).CurrentPage).CurrentPage.BindingContext);
+                _app.Phone.Invoke(() => { vm.DhcpMode = false; vm.IpAddress = ip; vm.GateIp = ip.Substring(0, ip.LastIndexOf('.')) + ".1"; vm.SubmitCommand.Execute(); });
+                _app.Phone.WaitFor(AppResource.DataSaved);
+                Until(() => _app.Phone.Invoke(() => !vm.IsBusy), "the save ended");
+                Assert.False(_app.Phone.Invoke(() => vm.ControlPoint.IsTemporaryDirect));
             }
             Remove(name);
         }

@@ -289,6 +289,8 @@ namespace ControllerApp.Tests
                 {
                     ControlPointId = cp.Id, DepartmentId = -1, FromDate = DateTime.Now, ToDate = DateTime.Now, EventType = type
                 })));
+            // a preset without an end date lists the event
+            Assert.NotEmpty(_app.Run(() => reports.GetReportsBySettings(new ReportSettings { ControlPointId = cp.Id, FromDate = DateTime.Now })));
             // a granted ViKey exit reads and shows as a granted exit
             var colour = new ControllerApp.Converters.Reports.ReportEventToColorConverter();
             Assert.Equal(ControllerApp.Resources.AppResource.ViKey_exit_Granted, ControllerEventType.VikeyExitGranted.GetEventText());

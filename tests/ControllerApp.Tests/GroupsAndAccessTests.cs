@@ -193,9 +193,17 @@ namespace ControllerApp.Tests
                 Do("tap 1");
                 _app.Phone.WaitFor("? alert");
                 Do("answer Cancel");
-                _app.Phone.WaitFor("[KeyUserRightsPage]");
+                screen = _app.Phone.WaitFor("[KeyUserRightsPage]");
                 Assert.Equal(new[] { "CpA" + tag }, Query(db => db.Bindings.Where(b => b.KeyUserAccessRightsId == rightId && b.ControlPoint.Name.EndsWith(tag))
                     .Select(b => b.ControlPoint.Name).ToArray()));
+
+                // CpB's empty schedule cloned to every row, and saved: CpA's binding goes too
+                screen = Do($"tap {N(screen, "tap: Ar" + tag)}");
+                Do($"tap {N(_app.Phone.WaitFor("tap: CpB" + tag), "tap: CpB" + tag) + 1}");
+                screen = Do("tap 5");
+                Assert.Contains($"tap: CpA{tag} | Not Set", screen);
+                Do("tap 1");
+                Assert.Equal(0, Count(db => db.Bindings.Count(b => b.KeyUserAccessRightsId == rightId)));
             }
             finally
             {

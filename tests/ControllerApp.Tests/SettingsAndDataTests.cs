@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -121,7 +122,8 @@ namespace ControllerApp.Tests
             var card = (uint)new Random().Next(100000, int.MaxValue);
             string Csv(string phone) => WriteFile(name + ".csv",
                 "ExpireDate,Name,Surname,Phone,Email,Key1,Key2,Key3,Department,AccessRight,Blocked\n" +
-                $"unlim,{name},Doe,{phone},{name}@test.example,Rfid;{card},,,,Any,true\n");
+                $"unlim,{name},Doe,{phone},{name}@test.example,Rfid;{card},,,,Any,true\n" +
+                "unlim,a row cut short\n");
             OpenDatabaseMaintain();
 
             Import(Csv("111"));
@@ -149,7 +151,12 @@ namespace ControllerApp.Tests
             var shared = Notice("[share]", () => _app.Phone.Run("answer CSV"));
             Assert.Contains(name, File.ReadAllText(Regex.Match(shared, @"\[share\] file: (\S+)").Groups[1].Value));
 
+            // the device formats dates the Russian way: the template's date still reads as the expiry
+            void Format(CultureInfo culture) => _app.Run(() => Task.FromResult(CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = culture));
+            var english = CultureInfo.CurrentCulture;
+            Format(new CultureInfo("ru"));
             var template = Notice("[launcher]", () => Tap("Download template"));
+            Format(english);
             Assert.Contains(".xls", template);
 
             // Overwrite on a key conflict moves the card to the imported user
@@ -161,8 +168,11 @@ namespace ControllerApp.Tests
             Assert.Empty((await FindUser(name)).Keys);
             Assert.Equal(card, (await FindUser(name + "b")).Keys.Single().Key.GetCardNumber());
             // the template's example user imports with its three keys
+            Format(new CultureInfo("ru"));
             Import(new Uri(Regex.Match(template, @"open: (\S+\.xlsx)").Groups[1].Value).LocalPath);
+            Format(english);
             Assert.Contains((await FindUser("John")).Keys, k => k.Type == UserKeyType.Pincode && k.Representation == "44455");
+            Assert.Equal(DateTime.Today, (await FindUser("John")).DateEnd?.Date);
 
             // A spreadsheet program leaves an empty cell out of its row: the cells after it keep their columns.
             var sheetFile = Path.Combine(_app.DataDir, name + "c.xlsx");

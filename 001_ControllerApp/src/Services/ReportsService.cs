@@ -91,7 +91,7 @@ namespace ControllerApp.Services
                 }
 
                 // оставляем события по промежутку дат
-                items = items.Where(x => x.EventTime.ToLocalTime().Date >= settings.FromDate.GetValueOrDefault().ToLocalTime().Date && x.EventTime.ToLocalTime().Date <= settings.ToDate.GetValueOrDefault().ToLocalTime().Date).ToList();
+                items = items.Where(x => x.EventTime.ToLocalTime().Date >= settings.FromDate.GetValueOrDefault().ToLocalTime().Date && x.EventTime.ToLocalTime().Date <= settings.ToDate.GetValueOrDefault(DateTime.MaxValue).ToLocalTime().Date).ToList();
 
                 // оставляем события по промежутку времени
                 if (settings.StartTimeFrame != null || settings.EndTimeFrame != null)

@@ -828,7 +828,7 @@ namespace ControllerApp.Services.Controller
 				{
 					// The offset is read as a signed byte, so a negative zone keeps its sign
 					// before it is widened.
-					controllerTime.Gmt = (ushort)(sbyte)GetData(result, 1, 0).First();
+					controllerTime.Gmt = (sbyte)GetData(result, 1, 0).First();
 					var tArray = GetData(result, 4, 1);
 					if (BitConverter.IsLittleEndian)
 						Array.Reverse(tArray);

@@ -192,9 +192,9 @@ namespace ControllerApp.ViewModels.AccessRight
 
                 _updated = true;
 
-                // Only rows marked IsChanged are written. A row whose schedule was cleared adds
-                // nothing here, because deletion is handled in OnDelete.
-                foreach (var controlPointVm in Items.Where(x => x.IsChanged))
+                // Only rows marked IsChanged are written, those a filter hides too. A changed row
+                // without a schedule, as a clone of an empty row leaves it, loses its binding.
+                foreach (var controlPointVm in InitialData.Where(x => x.IsChanged))
                 {
                     IQueryable<KeyAccessBindControlPoint> query = context.Bindings.Where(x => x.ControlPointId == controlPointVm.Id);
 
@@ -258,6 +258,10 @@ namespace ControllerApp.ViewModels.AccessRight
                         {
                             context.Bindings.Update(bindItem);
                         }
+                    }
+                    else if (bindItem != null)
+                    {
+                        context.Bindings.Remove(bindItem);
                     }
                 }
 
@@ -334,7 +338,7 @@ namespace ControllerApp.ViewModels.AccessRight
                             model.KeyAccessSchedule = null;
                             // Copies the updated rows into InitialData so that later filtering or
                             // searching does not bring back the removed schedule.
-                            InitialData = Items.ToList();
+                            InitialData = InitialData.Select(x => Items.FirstOrDefault(i => i.Id == x.Id) ?? x).ToList();
                         }
                         finally
                         {
@@ -400,7 +404,7 @@ namespace ControllerApp.ViewModels.AccessRight
                             // schedules.
                             Items = new ObservableCollection<ControlPointVm>(observableCollection);
 
-                            InitialData = Items.ToList();
+                            InitialData = InitialData.Select(x => Items.FirstOrDefault(i => i.Id == x.Id) ?? x).ToList();
                         }
                         finally
                         {
@@ -506,7 +510,7 @@ namespace ControllerApp.ViewModels.AccessRight
 
                     Items = new ObservableCollection<ControlPointVm>(observableCollection);
 
-                    InitialData = Items.ToList();
+                    InitialData = InitialData.Select(x => Items.FirstOrDefault(i => i.Id == x.Id) ?? x).ToList();
 
                     return;
                 }

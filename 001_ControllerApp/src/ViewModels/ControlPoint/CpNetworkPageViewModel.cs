@@ -301,7 +301,7 @@ namespace ControllerApp.ViewModels.ControlPoint
         protected override async void OnSubmit()
         {
             // Read before anything else so that the finally block can turn temporary direct mode
-            // back on. The success path clears it through ResetTemporaryDirect.
+            // back on. The success path clears it through ResetTemporaryDirect and keeps it off.
             var isTempMode = ControlPoint.IsTemporaryDirect;
             try
             {
@@ -436,6 +436,7 @@ namespace ControllerApp.ViewModels.ControlPoint
                                               : ControllerWorkMode.GetConnectionState();
                         ControlPoint.ConnectionState = ConnectionState;
                         ControlPoint.ResetTemporaryDirect();
+                        isTempMode = false;
 
                         _mapper.Map(ControlPoint, ControlPoint.DbEntity);
 

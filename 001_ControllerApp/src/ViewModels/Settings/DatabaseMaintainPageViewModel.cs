@@ -179,8 +179,7 @@ namespace ControllerApp.ViewModels.Settings
                 else if (fileData.FileName.EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
                 {
                     // The first CSV line is treated as a header and skipped, and fields are
-                    // separated by commas. A row that fails mapping gives a null Result, which
-                    // would throw inside the Where.
+                    // separated by commas. A row that fails mapping is skipped.
                     var options = new CsvParserOptions(true, ',');
                     var csvParser = new CsvParser<KeyUserExportModel>(options, new CsvKeyUserMapping());
                     if (!string.IsNullOrEmpty(fileData.FullPath)
@@ -191,7 +190,7 @@ namespace ControllerApp.ViewModels.Settings
                             var parsedUsers = csvParser.ReadFromFile(fileData.FullPath, System.Text.Encoding.UTF8)
                                                        .Select(x => x.Result);
                             return parsedUsers?.Where(
-                                           d => !string.IsNullOrEmpty(d.Name) && !string.IsNullOrEmpty(d.AccessRightsName)
+                                           d => d != null && !string.IsNullOrEmpty(d.Name) && !string.IsNullOrEmpty(d.AccessRightsName)
                                        )
                                        .ToList();
                         });
@@ -206,7 +205,7 @@ namespace ControllerApp.ViewModels.Settings
                                 var parsedUsers = csvParser.ReadFromStream(readStream, System.Text.Encoding.UTF8)
                                                            .Select(x => x.Result);
                                 return parsedUsers?.Where(
-                                           d => !string.IsNullOrEmpty(d.Name) && !string.IsNullOrEmpty(d.AccessRightsName)
+                                           d => d != null && !string.IsNullOrEmpty(d.Name) && !string.IsNullOrEmpty(d.AccessRightsName)
                                        )
                                        .ToList();
                             });
@@ -379,7 +378,7 @@ namespace ControllerApp.ViewModels.Settings
                         },
                         new()
                         {
-                            ExpireDate = DateTime.Now.ToString(CultureInfo.InvariantCulture),
+                            ExpireDate = DateTime.Now.ToString(),
                             DepartmentName = "MyDepartment that exist in app",
                             Name = "John",
                             Surname = "Buddy",

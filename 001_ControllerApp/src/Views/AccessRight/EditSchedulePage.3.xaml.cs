@@ -10,7 +10,6 @@ using ControllerApp.ViewModels.AccessRight;
 
 namespace ControllerApp.Views.AccessRight
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EditSchedulePage : ContentPage
     {
         /// <summary>

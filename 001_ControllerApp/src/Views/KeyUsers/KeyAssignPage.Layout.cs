@@ -8,11 +8,6 @@ namespace ControllerApp.Views.KeyUsers
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class KeyAssignPage : ContentPage
     {
-        public KeyAssignPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Facility and card number show only while IsCardCode is true; the serial number hides
         /// then.
