@@ -335,10 +335,9 @@ namespace ControllerApp.ViewModels.AccessRight
 
                             await context.CommitAsync();
 
+                            // The row is the same object in Items and InitialData, so later
+                            // filtering or searching does not bring back the removed schedule.
                             model.KeyAccessSchedule = null;
-                            // Copies the updated rows into InitialData so that later filtering or
-                            // searching does not bring back the removed schedule.
-                            InitialData = InitialData.Select(x => Items.FirstOrDefault(i => i.Id == x.Id) ?? x).ToList();
                         }
                         finally
                         {
@@ -403,8 +402,6 @@ namespace ControllerApp.ViewModels.AccessRight
                             // A new collection is assigned so the list view picks up the changed
                             // schedules.
                             Items = new ObservableCollection<ControlPointVm>(observableCollection);
-
-                            InitialData = InitialData.Select(x => Items.FirstOrDefault(i => i.Id == x.Id) ?? x).ToList();
                         }
                         finally
                         {
@@ -509,8 +506,6 @@ namespace ControllerApp.ViewModels.AccessRight
                     observableCollection[index].IsChanged = true;
 
                     Items = new ObservableCollection<ControlPointVm>(observableCollection);
-
-                    InitialData = InitialData.Select(x => Items.FirstOrDefault(i => i.Id == x.Id) ?? x).ToList();
 
                     return;
                 }
