@@ -171,8 +171,9 @@ namespace ControllerApp.Tests
             Format(new CultureInfo("ru"));
             Import(new Uri(Regex.Match(template, @"open: (\S+\.xlsx)").Groups[1].Value).LocalPath);
             Format(english);
-            Assert.Contains((await FindUser("John")).Keys, k => k.Type == UserKeyType.Pincode && k.Representation == "44455");
-            Assert.Equal(DateTime.Today, (await FindUser("John")).DateEnd?.Date);
+            var john = await FindUser("John");
+            Assert.Contains(john.Keys, k => k.Type == UserKeyType.Pincode && k.Representation == "44455");
+            Assert.Equal(DateTime.Today, john.DateEnd?.Date);
 
             // A spreadsheet program leaves an empty cell out of its row: the cells after it keep their columns.
             var sheetFile = Path.Combine(_app.DataDir, name + "c.xlsx");
